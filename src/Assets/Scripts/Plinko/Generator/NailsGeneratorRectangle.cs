@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SolreTec.Plinko.Generator
+{
+    [ExecuteInEditMode]
+    public class NailsGeneratorRectangle : MonoBehaviour
+    {
+    }
+}

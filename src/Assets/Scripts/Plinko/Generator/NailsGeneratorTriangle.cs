@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.U2D;
+
+namespace SolreTec.Plinko.Generator
+{
+    [ExecuteInEditMode]
+    public class NailsGeneratorTriangle : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using SolreTec.Common;
+using SolreTec.Common.Internal.Middleware;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Extensions;
+using SolreTec.Piggy.Models.Player;
+using SolreTec.Piggy.Models.RoundData;
+using SolreTec.Piggy.Models.Session;
+using SolreTec.Piggy.Views.Common;
+using UnityEngine;
+
+namespace SolreTec.Piggy.Views.Hammers
+{
+    public class HammersListView : MonoBehaviour
+    {
+        [SerializeField]
+        private HammerView[] _hammers;
+
+        public IReadOnlyList<HammerView> Hammers => _hammers;
+
+        private void Start()
+        {
+            for (int i = 0; i < _hammers.Length; i++)
+            {
+                var ci = i;
+                var index = i + 1;
+
+                _hammers[ci].Index = index;
+            }
+        }
+    }
+}

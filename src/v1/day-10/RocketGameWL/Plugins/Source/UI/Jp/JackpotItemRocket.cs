@@ -1,0 +1,8 @@
+using RocketGame.UI.Jp;
+
+namespace SolreTec.RocketGameWL.UI.Jp
+{
+    public class JackpotItemRocketWL : JackpotItem
+    {
+    }
+}
