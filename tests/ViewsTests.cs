@@ -13,13 +13,20 @@ namespace Tests
             Host.Reset();
         }
 
+        private static void Play(System.Action build)
+        {
+            Host.RegisterScene("Test", build);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Test");
+            Host.Frame(0.02f);
+        }
+
         [Theory]
         [InlineData(true, 0f)]
         [InlineData(false, 30f)]
         public void PlatformUIObjectSpawnerSpawnsItsObjectUnderItself(bool resetPosition, float x)
         {
             GameObject spawner = null;
-            Host.RegisterScene("Spawner", () =>
+            Play(() =>
             {
                 var item = new GameObject("Item").GetComponent<RectTransform>();
                 item.anchoredPosition = new Vector2(30, 40);
@@ -28,9 +35,6 @@ namespace Tests
                 Host.Set(component, "_desktopObject", item);
                 Host.Set(component, "_resetPosition", resetPosition);
             });
-
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Spawner");
-            Host.Frame(0.02f);
 
             Assert.Equal(1, spawner.transform.childCount);
             var spawned = (RectTransform)spawner.transform.GetChild(0);
@@ -45,16 +49,13 @@ namespace Tests
         {
             Host.SetScreen(1080, 1920, new Rect(0, 100, 1080, 1700));
             GameObject notch = null;
-            Host.RegisterScene("Notch", () =>
+            Play(() =>
             {
                 notch = new GameObject("Notch");
                 var setter = notch.AddComponent<NotchHeightSetterLayoutElement>();
                 Host.Set(setter, "_heightMultiplier", multiplier);
                 Host.Set(setter, "_additionalHeight", additional);
             });
-
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Notch");
-            Host.Frame(0.02f);
 
             Assert.Equal(expected, notch.GetComponent<LayoutElement>().minHeight);
         }

@@ -54,7 +54,16 @@ namespace UnityEngine
                     invoke.Target.SendMessage(invoke.Method);
             }
             while (_mainThread.TryDequeue(out var action))
-                action();
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             foreach (var obj in _destroys.ToList())
                 DestroyNow(obj);
             _destroys.Clear();

@@ -10,44 +10,28 @@ namespace UnityEngine
 
         private Transform _parent;
 
-        [SerializeField] private Vector3 _localPosition;
-        [SerializeField] private Quaternion _localRotation = Quaternion.identity;
-        [SerializeField] private Vector3 _localScale = Vector3.one;
+        [field: SerializeField] public Vector3 localPosition { get; set; }
 
-        public Vector3 localPosition
-        {
-            get => _localPosition;
-            set => _localPosition = value;
-        }
+        [field: SerializeField] public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-        public Quaternion localRotation
-        {
-            get => _localRotation;
-            set => _localRotation = value;
-        }
-
-        public Vector3 localScale
-        {
-            get => _localScale;
-            set => _localScale = value;
-        }
+        [field: SerializeField] public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 localEulerAngles
         {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value.x, value.y, value.z);
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
         public Vector3 position
         {
-            get => _parent ? _parent.TransformPoint(_localPosition) : _localPosition;
-            set => _localPosition = _parent ? _parent.InverseTransformPoint(value) : value;
+            get => _parent ? _parent.TransformPoint(localPosition) : localPosition;
+            set => localPosition = _parent ? _parent.InverseTransformPoint(value) : value;
         }
 
         public Quaternion rotation
         {
-            get => _parent ? _parent.rotation * _localRotation : _localRotation;
-            set => _localRotation = _parent ? Quaternion.Inverse(_parent.rotation) * value : value;
+            get => _parent ? _parent.rotation * localRotation : localRotation;
+            set => localRotation = _parent ? Quaternion.Inverse(_parent.rotation) * value : value;
         }
 
         public Vector3 eulerAngles
@@ -56,7 +40,7 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
-        public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, _localScale) : _localScale;
+        public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
 
         public Transform parent
         {
@@ -84,15 +68,15 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            var p = _localRotation * Vector3.Scale(_localScale, point) + _localPosition;
+            var p = localRotation * Vector3.Scale(localScale, point) + localPosition;
             return _parent ? _parent.TransformPoint(p) : p;
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            var p = (_parent ? _parent.InverseTransformPoint(point) : point) - _localPosition;
-            p = Quaternion.Inverse(_localRotation) * p;
-            return new Vector3(p.x / _localScale.x, p.y / _localScale.y, p.z / _localScale.z);
+            var p = (_parent ? _parent.InverseTransformPoint(point) : point) - localPosition;
+            p = Quaternion.Inverse(localRotation) * p;
+            return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
         }
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
@@ -107,7 +91,7 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
                 var parentScale = parent ? parent.lossyScale : Vector3.one;
-                _localScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
+                localScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
             }
             if (wasActive != gameObject.activeInHierarchy)
                 gameObject.ApplyActive(!wasActive);
@@ -129,8 +113,9 @@ namespace UnityEngine
             Vertical
         }
 
-        [SerializeField] private Vector2 _sizeDelta = new Vector2(100, 100);
-        [SerializeField] private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+        [field: SerializeField] public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+
+        [field: SerializeField] public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -138,26 +123,11 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector2 sizeDelta
-        {
-            get => _sizeDelta;
-            set => _sizeDelta = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => _pivot;
-            set => _pivot = value;
-        }
-
-        public Rect rect => new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            if (axis == Axis.Horizontal)
-                _sizeDelta.x = size;
-            else
-                _sizeDelta.y = size;
+            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
         }
     }
 }
