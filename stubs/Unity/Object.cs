@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -108,7 +109,8 @@ namespace UnityEngine
                     copy.Add(Copy(item, type.GetGenericArguments()[0], map));
                 return copy;
             }
-            var result = type.IsValueType ? value : Activator.CreateInstance(value.GetType(), true);
+            var ctor = value.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+            var result = type.IsValueType ? value : ctor?.Invoke(null) ?? RuntimeHelpers.GetUninitializedObject(value.GetType());
             CopyFields(value, result, value.GetType(), map);
             return result;
         }
