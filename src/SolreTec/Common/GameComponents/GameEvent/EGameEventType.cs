@@ -1,0 +1,14 @@
+namespace SolreTec.Common.GameComponents.GameEvent
+{
+    public enum EGameEventType
+    {
+        Unknown,
+        BalanceChanged,
+        CashIn,
+        CashOut,
+        Jackpot,
+        GlobalJackpot,
+        FinalBonus,
+        ReferrerChanged
+    }
+}

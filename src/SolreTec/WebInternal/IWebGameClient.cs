@@ -1,0 +1,13 @@
+using System;
+using SolreTec.Internal.Proto.GalleNo;
+
+namespace SolreTec.WebInternal
+{
+    public interface IWebGameClient : IDisposable
+    {
+        IObservable<PWebModuleResponse> Request(PWebModuleRequest gameRequest);
+        void Update(float time);
+        void DisposeGameModules();
+        void ResetConnect();
+    }
+}
