@@ -29,7 +29,8 @@ namespace SolreTec.Common.Internal.Client
                 PlayersCount = request.PlayersCount,
                 MobileOtp = request.MobileOtp,
                 Referrer = request.Referrer,
-                SkipFormats = request.SkipFormats
+                SkipFormats = request.SkipFormats,
+                Ping = request.Ping
             };
         }
 

@@ -10,5 +10,6 @@ namespace SolreTec.Common.Internal.Middleware
         public PMobileOTP MobileOtp { get; set; }
         public long Referrer { get; set; }
         public bool SkipFormats { get; set; }
+        public PPing Ping { get; set; }
     }
 }

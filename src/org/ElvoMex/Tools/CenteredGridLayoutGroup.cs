@@ -1,0 +1,8 @@
+using UnityEngine.UI;
+
+namespace org.ElvoMex.Tools
+{
+    public class CenteredGridLayoutGroup : GridLayoutGroup
+    {
+    }
+}
