@@ -1,0 +1,6 @@
+namespace SolreTec.Common.Device
+{
+    public enum ECustomInputCode
+    {
+    }
+}

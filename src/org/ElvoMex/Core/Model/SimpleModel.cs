@@ -1,0 +1,6 @@
+namespace org.ElvoMex.Core.Model
+{
+    public class SimpleModel : DynamicModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace org.ElvoMex.Core
+{
+    public class MonoBehaviourPathEx : MonoBehaviourPath
+    {
+    }
+}

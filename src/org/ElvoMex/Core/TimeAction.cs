@@ -1,0 +1,4 @@
+namespace org.ElvoMex.Core
+{
+    public delegate void TimeAction(float deltaTime);
+}
