@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reactive.Linq;
 using System.Threading;
 using Google.Protobuf;
 using org.ElvoMex.Game;
@@ -11,6 +12,8 @@ using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
 using SolreTec.Common.Internal.TcpClient;
 using SolreTec.Internal.Proto.GalleNo;
+using SolreTec.WebInternal;
+using static org.ElvoMex.Core.Settings;
 using Xunit;
 using ZalmeNo.Internal.Proto.Stellar;
 
@@ -195,6 +198,40 @@ namespace Tests
             Assert.Equal(EGameEventType.BalanceChanged, ev.Type);
             Assert.Equal(700, ev.Amount);
             Assert.Equal(700, handler.Pushed[0].Balances[0].Value);
+        }
+    
+        [Fact]
+        public void WebModuleGetsWalletBalanceAndDepositEvent()
+        {
+            using var server = new GameServer.Server();
+            server.Start();
+            GlobalModel.Set("BillingName", "demobill");
+            GlobalModel.Set("GameModule", "rocket");
+            GlobalModel.Set("GameSlug", "rocket");
+            GlobalModel.Set("IsDebugMode", false);
+            const string token = "0a0b0c";
+            server.Deposit(token, 250);
+            var events = new List<PWebModuleEvent>();
+            var module = new WebGameClientModule(token, events.Add, server.BaseUrl);
+            try
+            {
+                var request = new PWebModuleRequest { Place = 1 };
+                var answer = module.Request(request).Timeout(TimeSpan.FromSeconds(10)).Wait();
+                var response = new MiddlewareConverter().MwWebConverter.ToResponse(answer, request);
+                Assert.Equal(MwResponseGameStatus.Ok, response.Status);
+                Assert.Equal(250, response.Balances[0].Value);
+
+                Pump(module.Update, () => server.SubscriberCount(token) > 0);
+                server.Deposit(token, 100);
+                Pump(module.Update, () => events.Count > 0);
+                var ev = new MiddlewareConverter().MwWebConverter.EventToResponse(events[0]).Events[0];
+                Assert.Equal(EGameEventType.BalanceChanged, ev.Type);
+                Assert.Equal(100, ev.Amount);
+            }
+            finally
+            {
+                module.Dispose();
+            }
         }
     }
 }

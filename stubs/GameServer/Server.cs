@@ -88,6 +88,11 @@ namespace GameServer
             }
         }
 
+        public int SubscriberCount(string token)
+        {
+            return _subscribers.TryGetValue(token, out var subscribers) ? subscribers.Count : 0;
+        }
+
         private Account GetAccount(string token)
         {
             return _accounts.GetOrAdd(token, t => new Account { Token = t });

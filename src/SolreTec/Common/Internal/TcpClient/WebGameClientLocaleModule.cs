@@ -1,0 +1,15 @@
+using System;
+using SolreTec.Internal.Proto.GalleNo;
+using SolreTec.WebInternal;
+using static org.ElvoMex.Core.Settings;
+
+namespace SolreTec.Common.Internal.TcpClient
+{
+    public class WebGameClientLocaleModule : WebGameClientModule
+    {
+        public WebGameClientLocaleModule(string token, Action<PWebModuleEvent> onReceiveCallback, string urlDebug = null, string session = null)
+            : base(token, onReceiveCallback, GlobalModel.GetString("LocalServerUrl", urlDebug), session)
+        {
+        }
+    }
+}
