@@ -1,5 +1,6 @@
-using org.RvnTools.Core;
-using org.RvnTools.Tools.Anims.AnimCore;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Path;
+using org.ElvoMex.Tools.Anims.AnimCore;
 using TMPro;
 using UnityEngine;
 using System;

@@ -22,6 +22,8 @@ namespace UnityEngine
         public static Rect safeArea { get; internal set; } = new Rect(0, 0, 1080, 1920);
 
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        public static bool fullScreen { get; set; }
     }
 
     public static class SleepTimeout

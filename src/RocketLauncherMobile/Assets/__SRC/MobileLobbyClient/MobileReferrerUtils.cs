@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using org.ElvoMex.Core.Settings;
+using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Internal;
 using SolreTec.Common.Internal.Experimental;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.FiniteStateMachine;
-using org.ElvoMex.Core.Settings;
+using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Core.Translation;
 using SolreTec.Common.Auth;
 using SolreTec.Common.Internal.Client;

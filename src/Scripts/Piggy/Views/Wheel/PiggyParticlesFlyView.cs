@@ -1,7 +1,7 @@
 using System;
 using Coffee.UIExtensions;
-using org.RvnTools.Core;
-using org.RvnTools.Core.Path;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Path;
 using SolreTec.Piggy.Utils;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-using org.RvnTools.Core;
-using org.RvnTools.Core.Utils;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Utils;
 using SolreTec.Piggy.Utils;
 using UnityEngine;
 using UnityEngine.UI;

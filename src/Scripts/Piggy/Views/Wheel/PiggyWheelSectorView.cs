@@ -1,6 +1,6 @@
-using org.RvnTools.Core;
-using org.RvnTools.Core.Path;
-using org.RvnTools.Core.Utils;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Path;
+using org.ElvoMex.Core.Utils;
 using SolreTec.Piggy.Utils;
 using UnityEngine;
 using UnityEngine.UI;

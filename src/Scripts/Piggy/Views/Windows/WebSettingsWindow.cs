@@ -1,5 +1,5 @@
-using org.RvnTools.Core.Settings;
-using org.RvnTools.Tools.Internal;
+using static org.ElvoMex.Core.Settings;
+using org.ElvoMex.Tools.Internal;
 using UnityEngine;
 using UnityEngine.UI;
 

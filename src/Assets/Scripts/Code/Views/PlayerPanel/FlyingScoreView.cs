@@ -1,8 +1,8 @@
 using System;
 using SolreTec.Common.GameComponents.Skin;
 using SolreTec.Common.Tools.Indexing;
-using org.RvnTools.Core.Path;
-using org.RvnTools.Core.Utils;
+using org.ElvoMex.Core.Path;
+using org.ElvoMex.Core.Utils;
 using SolreTec.Piggy.Utils;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,5 @@
-using org.RvnTools.Core;
-using org.RvnTools.Core.Utils;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Utils;
 using SolreTec.Common.Tools.Indexing;
 using UnityEngine;
 

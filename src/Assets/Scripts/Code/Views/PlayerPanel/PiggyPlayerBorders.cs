@@ -21,7 +21,7 @@ namespace SolreTec.Piggy.Views.PlayerPanel
             
             float panelsMaxWidth = playersAll * playerWidth;
             bool isFullScreen = panelsMaxWidth > areaWidth 
-                                || org.RvnTools.Core.Utils.StaticUtils.FEquals(panelsMaxWidth, areaWidth, .01f);
+                                || org.ElvoMex.Core.Utils.StaticUtils.FEquals(panelsMaxWidth, areaWidth, .01f);
             
             float countMultiplier = 5f / Mathf.Max(5, playersAll);
             float borderSize = _borderNormalSize * countMultiplier;

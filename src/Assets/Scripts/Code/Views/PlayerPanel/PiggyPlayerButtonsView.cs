@@ -1,4 +1,4 @@
-using org.RvnTools.Core;
+using org.ElvoMex.Core;
 using SolreTec.Common.Tools.Indexing;
 using UnityEngine;
 

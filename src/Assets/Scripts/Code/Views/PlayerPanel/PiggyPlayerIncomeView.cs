@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Coffee.UIExtensions;
-using org.RvnTools.Core;
-using org.RvnTools.Core.Path;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Path;
 using SolreTec.Common.GameComponents.BalanceOffsetLogic;
 using SolreTec.Common.Tools.Indexing;
 using SolreTec.ObjectPool;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using org.RvnTools.Tools;
 using SolreTec.Common.Tools.Indexing;
 
 namespace SolreTec.Piggy.Views.PlayerPanel

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using org.RvnTools.Core;
-using org.RvnTools.Core.Path;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Path;
 using SolreTec.Plinko.Data;
 using SolreTec.Plinko.Views.GridObjects;
 using UnityEngine;

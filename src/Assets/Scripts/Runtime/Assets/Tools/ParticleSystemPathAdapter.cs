@@ -2,7 +2,6 @@ using System;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Path;
 using SolreTec.Common;
-using SolreTec.Common.GameComponents.Sounds;
 using UnityEngine;
 
 namespace SolreTec.Piggy.Tools

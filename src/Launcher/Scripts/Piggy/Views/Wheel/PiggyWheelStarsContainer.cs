@@ -1,6 +1,4 @@
-using org.RvnTools.Core;
-using org.RvnTools.Core.Model.Accessors;
-using org.RvnTools.Core.Abstract;
+using org.ElvoMex.Core;
 using UnityEngine;
 
 namespace SolreTec.Piggy.Views.Wheel

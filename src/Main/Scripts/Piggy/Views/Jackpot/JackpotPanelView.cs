@@ -6,7 +6,6 @@ using org.ElvoMex.Core.Extensions;
 using org.ElvoMex.Core.Pooling;
 using org.ElvoMex.Core.Services;
 using org.ElvoMex.Tools.Anims.AnimCore;
-using org.ElvoMex.Tools.GlobalModelFields;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using System;
 using Google.Protobuf;
 using log4net;
 using org.ElvoMex.Core.Model;
-using org.ElvoMex.Core.Settings;
+using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Internal;
 using SolreTec.Common.Internal.Client;

@@ -1,7 +1,6 @@
 using System;
 using org.ElvoMex.Core.Path;
 using org.ElvoMex.Core.Utils;
-using SolreTec.Common.GameComponents.Sounds;
 
 namespace SolreTec.Piggy.Utils
 {

@@ -2,7 +2,7 @@ using System;
 using log4net;
 using org.ElvoMex;
 using org.ElvoMex.Core;
-using org.ElvoMex.Core.Settings;
+using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Internal;
 using org.ElvoMex.Internal.Tools;
 using org.ElvoMex.Tools;
