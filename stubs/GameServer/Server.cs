@@ -50,6 +50,7 @@ namespace GameServer
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
             _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            AddRules("piggy", PModule.PGamesPiggy, new PiggyRules());
         }
 
         internal void AddRules(string webModule, PModule module, IGameRules rules)

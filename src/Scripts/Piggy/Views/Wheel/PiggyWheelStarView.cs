@@ -1,3 +1,4 @@
+using org.ElvoMex.Core;
 using System;
 using System.Collections.Generic;
 using Coffee.UIExtensions;

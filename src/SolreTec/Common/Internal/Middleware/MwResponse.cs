@@ -21,6 +21,7 @@ namespace SolreTec.Common.Internal.Middleware
         public PDevice Device { get; set; }
         public RepeatedField<PBalance> Balances { get; } = new RepeatedField<PBalance>();
         public List<MwGameEvent> Events { get; } = new List<MwGameEvent>();
+        public MwPiggyResponse Piggy { get; set; }
 
         public override string ToString()
         {

@@ -11,6 +11,8 @@ namespace org.ElvoMex.Core.Model
         public void Bind(string name, Action handler) => Add(name, handler);
         public void Bind<T>(string name, Action<T> handler) => Add(name, handler);
         public void Bind<T1, T2>(string name, Action<T1, T2> handler) => Add(name, handler);
+        public void Bind<T1, T2, T3, T4>(string name, Action<T1, T2, T3, T4> handler) => Add(name, handler);
+        public void Bind<T1, T2, T3, T4, T5>(string name, Action<T1, T2, T3, T4, T5> handler) => Add(name, handler);
 
         public void UnBind(string name, Action handler) => Remove(name, handler);
         public void UnBind<T>(string name, Action<T> handler) => Remove(name, handler);

@@ -1,3 +1,4 @@
+using org.ElvoMex.Core;
 using System;
 using SolreTec.Common.GameComponents.Skin;
 using SolreTec.Common.Tools.Indexing;

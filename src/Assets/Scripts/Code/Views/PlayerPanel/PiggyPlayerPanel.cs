@@ -1,3 +1,4 @@
+using org.ElvoMex.Core;
 using System.Collections.Generic;
 using System.Linq;
 using SolreTec.Common.Tools.Indexing;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolreTec.Common.GameComponents.BalanceOffsetLogic;
 using SolreTec.Common.Tools.Indexing;
 using org.ElvoMex.Core;
-using org.ElvoMex.Core.Extensions;
 using SolreTec.Piggy.Models.Player;
 using SolreTec.Piggy.Tools.Anims;
 using UnityEngine;

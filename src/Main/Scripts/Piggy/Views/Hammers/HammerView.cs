@@ -5,7 +5,6 @@ using SolreTec.Common.Tools.Indexing;
 using SolreTec.Piggy.Models.Player;
 using SolreTec.Piggy.Views.PlayerPanel;
 using org.ElvoMex.Core;
-using org.ElvoMex.Core.Extensions;
 using org.ElvoMex.Tools.Anims.AnimCore;
 using UnityEngine;
 

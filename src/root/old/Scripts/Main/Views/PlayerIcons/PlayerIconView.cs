@@ -8,7 +8,6 @@ using SolreTec.Piggy.Tools.Anims;
 using SolreTec.Piggy.Utils;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace SolreTec.Piggy.Views.PlayerIcons
 {

@@ -4,7 +4,6 @@ using SolreTec.Common.Internal.Middleware;
 using SolreTec.Piggy.Base;
 using SolreTec.Piggy.Utils;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace SolreTec.Piggy.Views.PlayerIcons
 {

@@ -1,0 +1,8 @@
+namespace BelsaLio.Common.Models
+{
+    public enum EJackpotItemState
+    {
+        Ready,
+        Win
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolreTec.Piggy.Base
+{
+    public enum EPiggyPlayerStateType
+    {
+        None,
+        Play,
+        Win,
+        WinInfo,
+        Jp
+    }
+}

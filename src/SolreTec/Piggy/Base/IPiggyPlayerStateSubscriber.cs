@@ -1,0 +1,7 @@
+namespace SolreTec.Piggy.Base
+{
+    public interface IPiggyPlayerStateSubscriber
+    {
+        void SetState(EPiggyPlayerStateType state);
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolreTec.Piggy.Data
+{
+    public enum EPiggyBalanceOffset
+    {
+        TakeBetWin = EPiggyBalanceReason.BetWin,
+        TakeBonusWheel = EPiggyBalanceReason.BonusWheel
+    }
+}
