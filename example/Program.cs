@@ -1,27 +1,47 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
+using org.ElvoMex.Core;
+using org.ElvoMex.Core.Model;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
 namespace Example
 {
-    // The host's part: loads the named scene and reads commands, one a line, from standard input.
+    // The host's part: starts the server stand-in (unless --server host:port names a running one), loads the named scene
+    // and reads commands, one a line, from standard input.
     public static class Program
     {
         private const float FrameTime = 1f / 30f;
 
         public static void Main(string[] args)
         {
-            if (args.Length == 0)
+            var scene = args.FirstOrDefault(a => !a.StartsWith("--") && !a.Contains(':'));
+            if (scene == null)
             {
-                Console.WriteLine("usage: dotnet run --project example -- <Scene>");
+                Console.WriteLine("usage: dotnet run --project example -- <Scene> [--server host:port]");
                 return;
             }
+            var serverIndex = Array.IndexOf(args, "--server");
+            using var server = serverIndex >= 0 && serverIndex + 1 < args.Length ? null : new GameServer.Server();
+            if (server != null)
+            {
+                server.Start();
+                PointClientAt(server.Host, server.Port, server.TcpPort);
+            }
+            else
+            {
+                var address = args[serverIndex + 1].Split(':');
+                var port = int.Parse(address[1]);
+                PointClientAt(address[0], port, port + 1);
+            }
+
             Scenes.Scenes.RegisterAll();
-            SceneManager.activeSceneChanged += (_, scene) => Console.WriteLine($"[scene] {scene.name}");
-            SceneManager.LoadScene(args[0]);
+            SceneManager.activeSceneChanged += (_, loaded) => Console.WriteLine($"[scene] {loaded.name}");
+            SceneManager.LoadScene(scene);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -39,6 +59,7 @@ namespace Example
                     case "click":
                         var target = GameObject.Find(arg);
                         Console.WriteLine(target != null && Host.Click(target) ? $"[click] {arg}" : $"[click] {arg}: no active button");
+                        Host.Frame(FrameTime);
                         break;
                     case "key":
                         var key = Enum.Parse<Key>(arg, true);
@@ -47,8 +68,19 @@ namespace Example
                         Host.ReleaseKey(key);
                         Host.Frame(FrameTime);
                         break;
+                    case "fsm":
+                        Invoke(arg, (name, value) => Settings.Fsm?.Invoke(name, value));
+                        break;
+                    case "event":
+                        Invoke(arg, (name, value) => Settings.Model.EventManager.Invoke(name, value));
+                        break;
+                    case "scan":
+                        QrCamera.Type(arg);
+                        break;
                     case "dump":
                         Console.Write(Host.Hierarchy());
+                        Dump("model", Settings.Model);
+                        Dump("global", Settings.GlobalModel);
                         break;
                     case "quit":
                         Host.Quit();
@@ -57,6 +89,36 @@ namespace Example
                         Console.WriteLine($"unknown command: {parts[0]}");
                         break;
                 }
+            }
+        }
+
+        private static void PointClientAt(string host, int port, int tcpPort)
+        {
+            Environment.SetEnvironmentVariable("ServerHost", host);
+            Environment.SetEnvironmentVariable("ServerPort", port.ToString(CultureInfo.InvariantCulture));
+            Environment.SetEnvironmentVariable("ServerTcpPort", tcpPort.ToString(CultureInfo.InvariantCulture));
+        }
+
+        private static void Invoke(string arg, Action<string, object[]> invoke)
+        {
+            var parts = (arg ?? "").Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+            {
+                Console.WriteLine("usage: fsm|event <name> [arg]");
+                return;
+            }
+            invoke(parts[0], parts.Length > 1 ? new object[] { parts[1] } : Array.Empty<object>());
+            Host.Frame(FrameTime);
+        }
+
+        private static void Dump(string title, DynamicModel model)
+        {
+            foreach (var field in model.Fields.OrderBy(f => f.Key, StringComparer.Ordinal))
+            {
+                var value = field.Value is IList list && !(field.Value is string)
+                    ? "[" + string.Join(", ", list.Cast<object>().Select(v => v?.ToString())) + "]"
+                    : field.Value?.ToString();
+                Console.WriteLine($"[{title}] {field.Key} = {value}");
             }
         }
 

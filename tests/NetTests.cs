@@ -184,7 +184,7 @@ namespace Tests
             MwResponse response = null;
             client.Request(new MwRequest
             {
-                Referrer = 5,
+                Referrer = 1001,
                 Connection = new PConnection { Type = PRequestType.Subscribe, Modules = { PModule.PGamesUnknownOrAll } }
             }).Subscribe(r => response = r);
             Pump(client.Update, () => response != null);

@@ -25,6 +25,10 @@ namespace GameServer
     {
         void Handle(Account account, PWebModuleRequest request, PWebModuleResponse response);
         void Handle(Account account, PRequest request, PResponse response);
+
+        void Push(Account account, PRequest subscription, PResponse push)
+        {
+        }
     }
 
     public sealed class Server : IDisposable
@@ -39,17 +43,21 @@ namespace GameServer
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private readonly HttpListener _http = new HttpListener();
         private readonly TcpListener _tcp;
+        private readonly SignIn _signIn = new SignIn();
 
         public int Port { get; }
         public int TcpPort => ((IPEndPoint)_tcp.LocalEndpoint).Port;
         public string Host => IPAddress.Loopback.ToString();
         public string BaseUrl => $"http://{Host}:{Port}";
+        public LobbyRules Lobby { get; }
 
         public Server(int port = 0, int tcpPort = 0)
         {
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
             _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            Lobby = new LobbyRules(this);
+            AddRules("lobby", PModule.PGamesUnknownOrAll, Lobby);
         }
 
         internal void AddRules(string webModule, PModule module, IGameRules rules)
@@ -141,6 +149,11 @@ namespace GameServer
         private async Task HandleWeb(HttpListenerContext context)
         {
             var segments = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+            if (segments[0] == "auth")
+            {
+                await _signIn.Handle(context, segments[^1]);
+                return;
+            }
             var module = segments[^1];
             using var body = new MemoryStream();
             await context.Request.InputStream.CopyToAsync(body);
@@ -281,11 +294,19 @@ namespace GameServer
             var account = GetAccount(token);
             if (request.Connection?.Type == PRequestType.Subscribe)
             {
-                Subscribe(token, client, (acc, amount) => _ = WriteTcp(stream, sendLock, new PResponse
+                Subscribe(token, client, (acc, amount) =>
                 {
-                    Events = { new PEvent { Type = PEventType.BalanceChanged, Amount = amount, Token = request.Token, AdditionalId = request.Referrer } },
-                    Balances = { new PBalance { Value = acc.Balance, Referrer = (ulong)request.Referrer, Place = 1 } }
-                }));
+                    var push = new PResponse
+                    {
+                        Events = { new PEvent { Type = PEventType.BalanceChanged, Amount = amount, Token = request.Token, AdditionalId = request.Referrer } },
+                        Balances = { new PBalance { Value = acc.Balance, Referrer = (ulong)request.Referrer, Place = 1 } }
+                    };
+                    if (_tcpRules.TryGetValue(request.Module, out var pushRules))
+                    {
+                        pushRules.Push(acc, request, push);
+                    }
+                    _ = WriteTcp(stream, sendLock, push);
+                });
             }
 
             response.Balances.Add(new PBalance { Value = account.Balance, Referrer = (ulong)request.Referrer, Place = 1 });

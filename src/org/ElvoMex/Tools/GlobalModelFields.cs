@@ -1,4 +1,5 @@
 using org.ElvoMex.Tools.Internal;
+using SolreTec.Common.Internal.Client;
 using static org.ElvoMex.Core.Settings;
 
 namespace org.ElvoMex.Tools
@@ -19,6 +20,18 @@ namespace org.ElvoMex.Tools
         public static string Language => GlobalModel.GetString("Language", "en");
 
         public static bool LocalServerEnable => GlobalModel.GetBool("LocalServerEnable");
+
+        public static IGameClientMainRequester MainGameClient
+        {
+            get => GlobalModel.Get<IGameClientMainRequester>("MainGameClient");
+            set => GlobalModel.Set("MainGameClient", value);
+        }
+
+        public static Services Services
+        {
+            get => GlobalModel.Get<Services>("Services");
+            set => GlobalModel.Set("Services", value);
+        }
 
         public static long ReferrerId
         {

@@ -8,7 +8,6 @@ using SolreTec.RocketGameMobile.Lobby;
 using ZalmeNo.Internal.Client;
 using ZalmeNo.Internal.Proto;
 using UnityEngine;
-using UnityEngine.Networking;
 using Logger = ZalmeNo.Internal.Client.Logger;
 
 namespace SolreTec.RocketGameMobile

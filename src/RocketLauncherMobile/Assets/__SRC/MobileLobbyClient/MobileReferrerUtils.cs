@@ -3,7 +3,6 @@ using System.Linq;
 using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Internal;
-using SolreTec.Common.Internal.Experimental;
 using SolreTec.Common.Internal.Middleware;
 
 namespace SolreTec.RocketGameMobile

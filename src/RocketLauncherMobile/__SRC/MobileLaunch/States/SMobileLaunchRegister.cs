@@ -12,7 +12,6 @@ using SolreTec.Common.Auth;
 using SolreTec.Common.Internal.Client;
 using ZalmeNo.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
-using SolreTec.Common.StellarAuth;
 using SolreTec.RocketGameMobile.Lobby;
 using UniRx;
 using UnityEngine;

@@ -60,6 +60,7 @@ namespace SolreTec.Common.Internal.TcpClient
         public bool Connected => _requester.IsConnected();
         public bool IsFirstRequestAfterConnect { get; set; }
         public IGameClientHandler ClientHandler { get; set; }
+        public string ClientVersion { get; set; } = "";
 
         public GameTcpClient(TcpConfig config, ByteString token)
         {
@@ -80,6 +81,7 @@ namespace SolreTec.Common.Internal.TcpClient
         {
             var serverRequest = ClientHandler.Converter.ToRequest(request, _token);
             serverRequest.Trx = trx ?? NewTrx();
+            serverRequest.ClientVersion = ClientVersion;
             IsFirstRequestAfterConnect = false;
 
             return _requester.Send(serverRequest)

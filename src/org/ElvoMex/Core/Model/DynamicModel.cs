@@ -8,6 +8,8 @@ namespace org.ElvoMex.Core.Model
 
         public EventManager EventManager { get; } = new EventManager();
 
+        public IEnumerable<KeyValuePair<string, object>> Fields => _fields;
+
         public T Get<T>(string key, T defaultValue = default)
         {
             if (!_fields.TryGetValue(key, out var value) || value == null)
@@ -32,6 +34,11 @@ namespace org.ElvoMex.Core.Model
             }
             SilentSet(key, value);
             Refresh(key);
+        }
+
+        public void Set(string key, object value)
+        {
+            Set<object>(key, value);
         }
 
         public void SilentSet<T>(string key, T value)

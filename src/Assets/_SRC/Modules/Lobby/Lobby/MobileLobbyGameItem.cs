@@ -1,4 +1,3 @@
-using SolreTec.Common.GameComponents.Bonus;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
 using org.ElvoMex.Core.Translation;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SolreTec.Common;
-using SolreTec.Common.GameComponents.Bonus;
 using SolreTec.Common.GameComponents.GameEvent;
 using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
@@ -119,11 +118,11 @@ namespace SolreTec.RocketGameMobile.Lobby
             if (gameEvent.AdditionalId != ReferrerId)
                 return;
             
-            if (gameEvent.Type != EGameEventType.BalanceChanged 
+            if (gameEvent.Type != EGameEventType.CashIn 
                 && gameEvent.Type != EGameEventType.CashOut)
                 return;
 
-            var balance = Model.GetList<PBalance>("AllBalances")?.FirstOrDefault(b => b.Referrer == ReferrerId);
+            var balance = Model.GetList<PBalance>("AllBalances")?.FirstOrDefault(b => (long)b.Referrer == ReferrerId);
             
             switch (gameEvent.Type)
             {

@@ -1,6 +1,5 @@
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.FiniteStateMachine;
-using org.ElvoMex.Core.Logic;
 using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Core.Translation;
 using org.ElvoMex.Tools;

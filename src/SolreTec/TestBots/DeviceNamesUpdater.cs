@@ -1,0 +1,6 @@
+namespace SolreTec.TestBots
+{
+    public class DeviceNamesUpdater
+    {
+    }
+}

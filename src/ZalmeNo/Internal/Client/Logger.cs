@@ -1,0 +1,6 @@
+namespace ZalmeNo.Internal.Client
+{
+    public static class Logger
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace org.ElvoMex.Tools.Internal
+{
+    public enum ECameraError
+    {
+        Unknown,
+        NotInitialized,
+        NoCamera,
+        PermissionDenied,
+        IncorrectFormat
+    }
+}
