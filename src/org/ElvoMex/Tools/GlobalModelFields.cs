@@ -27,6 +27,12 @@ namespace org.ElvoMex.Tools
             set => GlobalModel.Set("MainGameClient", value);
         }
 
+        public static Services Services
+        {
+            get => GlobalModel.Get<Services>("Services");
+            set => GlobalModel.Set("Services", value);
+        }
+
         public static long ReferrerId
         {
             get => GlobalModel.GetLong("ReferrerId");
