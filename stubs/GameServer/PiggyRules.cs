@@ -76,7 +76,11 @@ namespace GameServer
                 }
             }
 
-            result.Info = new PPiggyGameInfo { DefaultBet = DefaultBet, AvailableBets = { 100, 200, 500 } };
+            if (!request.SkipFormats)
+            {
+                result.Info = new PPiggyGameInfo { DefaultBet = DefaultBet, AvailableBets = { 100, 200, 500 } };
+            }
+
             result.Settings = new PPiggySettings
             {
                 TickIntervalMs = TickIntervalMs,

@@ -71,7 +71,7 @@ namespace SolreTec.Piggy
                 return;
             }
 
-            var hit = new MwPiggyRequest { HitPlace = place, Bet = Model.GetLong("BetDefault") };
+            var hit = new MwPiggyRequest { HitPlace = place, Bet = Model.GetLong("BetDefault"), RequestJackpotsInfo = true };
             _client.Request(hit, new MwRequest { PlayersCount = new PPlayersCount { PlayerCount = (uint)_playersCount } })
                 .Subscribe(_ => { }, err => Log.Warn(err.Message));
         }
