@@ -1,5 +1,6 @@
 using SolreTec.Common.Internal.Middleware;
 using ZalmeNo.Internal.Proto.Stellar;
+using org.ElvoMex.Core;
 using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Core.Translation;
 using RocketGame.FsmMain;

@@ -7,8 +7,6 @@ using static org.ElvoMex.Core.Settings;
 using org.ElvoMex.Core.Translation;
 using org.ElvoMex.Tools;
 using SolreTec.Common.Internal.Middleware;
-using ZalmeNo.Internal.Client;
-using ZalmeNo.Internal.Proto;
 using ZalmeNo.Internal.Proto.Stellar;
 
 namespace SolreTec.RocketGameMobile._SRC.MobileLobby.Internal

@@ -1,3 +1,4 @@
+using org.ElvoMex.Core;
 using org.ElvoMex.Core.Translation;
 using RocketGame.UI.Jp;
 using TMPro;
