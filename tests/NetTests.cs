@@ -206,7 +206,7 @@ namespace Tests
             using var server = new GameServer.Server();
             server.Start();
             GlobalModel.Set("BillingName", "demobill");
-            GlobalModel.Set("GameModule", "rocket");
+            GlobalModel.Set("GameModule", "wallet");
             GlobalModel.Set("GameSlug", "rocket");
             GlobalModel.Set("IsDebugMode", false);
             const string token = "0a0b0c";

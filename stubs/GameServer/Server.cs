@@ -36,10 +36,12 @@ namespace GameServer
         private readonly ConcurrentDictionary<string, ConcurrentDictionary<object, Action<Account, long>>> _subscribers = new ConcurrentDictionary<string, ConcurrentDictionary<object, Action<Account, long>>>();
         private readonly Dictionary<string, IGameRules> _webRules = new Dictionary<string, IGameRules>();
         private readonly Dictionary<PModule, IGameRules> _tcpRules = new Dictionary<PModule, IGameRules>();
+        private readonly ConcurrentDictionary<object, (string Token, Action<PResponse> Tcp, Action<PWebModuleEvent> Web)> _gameSubscribers = new ConcurrentDictionary<object, (string, Action<PResponse>, Action<PWebModuleEvent>)>();
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private readonly HttpListener _http = new HttpListener();
         private readonly TcpListener _tcp;
 
+        public RocketRules Rocket { get; }
         public int Port { get; }
         public int TcpPort => ((IPEndPoint)_tcp.LocalEndpoint).Port;
         public string Host => IPAddress.Loopback.ToString();
@@ -50,6 +52,18 @@ namespace GameServer
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
             _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            Rocket = new RocketRules(PushGame);
+            AddRules("rocket", PModule.Rocket, Rocket);
+            AddRules("pilot", PModule.PGamesPilot, Rocket);
+        }
+
+        private void PushGame(Func<string, PResponse> tcp, Func<string, PWebModuleEvent> web)
+        {
+            foreach (var (token, pushTcp, pushWeb) in _gameSubscribers.Values)
+            {
+                pushTcp?.Invoke(tcp(token));
+                pushWeb?.Invoke(web(token));
+            }
         }
 
         internal void AddRules(string webModule, PModule module, IGameRules rules)
@@ -109,6 +123,8 @@ namespace GameServer
             {
                 subscribers.TryRemove(subscriber, out _);
             }
+
+            _gameSubscribers.TryRemove(subscriber, out _);
         }
 
         private static int FreePort()
@@ -177,13 +193,20 @@ namespace GameServer
             var socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
             var sendLock = new SemaphoreSlim(1, 1);
 
-            Subscribe(token, socket, (account, amount) => _ = Push(socket, sendLock, new PWebModuleEvent
+            if (segments.Length > 2 && segments[^3] == "generator")
             {
-                Module = "billing",
-                Billing = billing,
-                Token = token,
-                BillingEvent = new PBillingWebEvent { Amount = amount }
-            }.ToByteArray()));
+                _gameSubscribers[socket] = (token, null, e => _ = Push(socket, sendLock, e.ToByteArray()));
+            }
+            else
+            {
+                Subscribe(token, socket, (account, amount) => _ = Push(socket, sendLock, new PWebModuleEvent
+                {
+                    Module = "billing",
+                    Billing = billing,
+                    Token = token,
+                    BillingEvent = new PBillingWebEvent { Amount = amount }
+                }.ToByteArray()));
+            }
 
             var buffer = new byte[4096];
             try
@@ -281,6 +304,11 @@ namespace GameServer
             var account = GetAccount(token);
             if (request.Connection?.Type == PRequestType.Subscribe)
             {
+                if (_tcpRules.ContainsKey(request.Module))
+                {
+                    _gameSubscribers[client] = (token, r => _ = WriteTcp(stream, sendLock, r), null);
+                }
+
                 Subscribe(token, client, (acc, amount) => _ = WriteTcp(stream, sendLock, new PResponse
                 {
                     Events = { new PEvent { Type = PEventType.BalanceChanged, Amount = amount, Token = request.Token, AdditionalId = request.Referrer } },
@@ -319,6 +347,7 @@ namespace GameServer
 
         public void Dispose()
         {
+            Rocket.Dispose();
             _stop.Cancel();
             _http.Close();
             _tcp.Stop();
