@@ -84,7 +84,7 @@ namespace Tests
         private void Deposit(long amount)
         {
             _server.Deposit(Token, amount);
-            Assert.True(Until(() => Model.GetLong("P1Balance") == amount));
+            Assert.True(Until(() => Model.GetLong("P1BalanceReal") == amount));
         }
 
         private List<MwPiggyBetPlace> HitUntil(Func<MwPiggyBetPlace, bool> wanted)
@@ -112,7 +112,7 @@ namespace Tests
             Model.EventManager.Bind<long>("OnP1GotScore", scores.Add);
             var shown = new List<(long Expected, long Visual)>();
             Model.EventManager.Bind<MwPiggyBetPlace>("OnP1FlyStarEvent", bet =>
-                shown.Add((Model.GetLong("P1Balance") - bet.Win - bet.BonusWin, Model.GetLong("P1BalanceVisual"))));
+                shown.Add((Model.GetLong("P1BalanceReal") - bet.Win - bet.BonusWin, Model.GetLong("P1Balance"))));
 
             var bets = HitUntil(b => b.Win > 0 && b.BonusWin == 0);
             Assert.All(shown, s => Assert.Equal(s.Expected, s.Visual));
@@ -120,14 +120,14 @@ namespace Tests
             Assert.True(Until(() =>
             {
                 totals.Add(TextOf("TotalScore"));
-                return scores.Count > 0 && Model.GetLong("P1BalanceVisual") == Model.GetLong("P1Balance");
+                return scores.Count > 0 && Model.GetLong("P1Balance") == Model.GetLong("P1BalanceReal");
             }));
             Assert.Equal(win, scores.Last());
             Assert.Contains("+" + GameUtils.FormatValue(win), totals);
 
             var losing = HitUntil(b => b.Win == 0 && b.BonusWin == 0).Last();
             Assert.Equal(0, losing.Win);
-            Assert.Equal(_server.Balance(Token), Model.GetLong("P1Balance"));
+            Assert.Equal(_server.Balance(Token), Model.GetLong("P1BalanceReal"));
         }
 
         [Fact]
@@ -147,8 +147,8 @@ namespace Tests
             Assert.EndsWith("x" + bonus.BonusMultiplier, stopped.name);
 
             Assert.True(Until(() => ends.Contains(1)));
-            Assert.True(Model.GetLong("P1BalanceVisual") < Model.GetLong("P1Balance"));
-            Assert.True(Until(() => Model.GetLong("P1BalanceVisual") == Model.GetLong("P1Balance")));
+            Assert.True(Model.GetLong("P1Balance") < Model.GetLong("P1BalanceReal"));
+            Assert.True(Until(() => Model.GetLong("P1Balance") == Model.GetLong("P1BalanceReal")));
         }
 
         [Fact]

@@ -93,7 +93,7 @@ namespace Example.Scenes
 
             var balance = Child(go, $"Balance{index}");
             Text(balance, null, "");
-            Host.Set(balance.AddComponent<IndexedTMPMoneyDataBind>(), "_textModelName", "BalanceVisual");
+            Host.Set(balance.AddComponent<IndexedTMPMoneyDataBind>(), "_textModelName", "Balance");
             Host.Set(balance.GetComponent<IndexedTMPMoneyDataBind>(), "_index", index);
 
             Host.Set(go.AddComponent<PiggyEnergyLogic>(), "_index", index);

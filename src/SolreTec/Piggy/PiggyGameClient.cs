@@ -17,15 +17,13 @@ namespace SolreTec.Piggy
     {
         private readonly DynamicModel _model;
         private readonly IGameClientMainRequester _client;
-        private readonly BalanceOffsetStorage _balanceOffsets;
 
         public MiddlewareConverter Converter { get; } = new PiggyMiddlewareConverter();
 
-        public PiggyGameClient(DynamicModel model, IGameClientMainRequester client, BalanceOffsetStorage balanceOffsets)
+        public PiggyGameClient(DynamicModel model, IGameClientMainRequester client)
         {
             _model = model;
             _client = client;
-            _balanceOffsets = balanceOffsets;
         }
 
         public IObservable<MwResponse> Request(MwPiggyRequest gameRequest, MwRequest request)
@@ -48,8 +46,9 @@ namespace SolreTec.Piggy
             {
                 foreach (var bet in piggy.Bets)
                 {
-                    _balanceOffsets.ChangeBalanceOffset(EPiggyBalanceReason.BetWin, -bet.Win, bet.Place, false);
-                    _balanceOffsets.ChangeBalanceOffset(EPiggyBalanceReason.BonusWheel, -bet.BonusWin, bet.Place, false);
+                    var balanceOffsets = _model.Get<BalanceOffsetStorage>(CommonUtils.FieldBalance(bet.Place, nameof(BalanceOffsetStorage)));
+                    balanceOffsets.ChangeBalanceOffset(EPiggyBalanceReason.BetWin, -bet.Win, bet.Place, false);
+                    balanceOffsets.ChangeBalanceOffset(EPiggyBalanceReason.BonusWheel, -bet.BonusWin, bet.Place, false);
                 }
             }
 
@@ -57,7 +56,7 @@ namespace SolreTec.Piggy
             {
                 for (var place = 1; place <= _model.GetInt("PlayersCount"); place++)
                 {
-                    _model.Set(CommonUtils.Field(place, "Balance"), balance.Value);
+                    _model.Set(CommonUtils.Field(place, "BalanceReal"), balance.Value);
                 }
             }
 

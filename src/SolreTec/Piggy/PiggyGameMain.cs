@@ -1,11 +1,13 @@
 using System;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
+using org.ElvoMex.Core.Path;
 using org.ElvoMex.Tools;
 using SolreTec.Common.Device;
 using SolreTec.Common.GameComponents.BalanceOffsetLogic;
 using SolreTec.Common.GameComponents.GameEvent;
 using SolreTec.Common.Internal.Middleware;
+using SolreTec.Piggy.Data;
 using SolreTec.Piggy.Tools;
 using SolreTec.Piggy.Updaters;
 using UnityEngine;
@@ -24,7 +26,6 @@ namespace SolreTec.Piggy
 
         private PiggyGameClient _client;
         private PiggyGameUpdater _gameUpdater;
-        private BalanceOffsetStorage _balanceOffsets;
 
         public PiggyGameMain()
         {
@@ -48,8 +49,7 @@ namespace SolreTec.Piggy
         private void StartThis()
         {
             var mainClient = GlobalModelFields.MainGameClient;
-            _balanceOffsets = new BalanceOffsetStorage(Model, _playersCount);
-            _client = new PiggyGameClient(Model, mainClient, _balanceOffsets);
+            _client = new PiggyGameClient(Model, mainClient);
             Model.Set("PiggyGameClient", _client);
             mainClient.ClientHandler = _client;
             _gameUpdater = new PiggyGameUpdater(Model, mainClient);
@@ -58,10 +58,29 @@ namespace SolreTec.Piggy
             for (var place = 1; place <= _playersCount; place++)
             {
                 var index = place;
+                var balanceOffsets = new BalanceOffsetStorage(Model);
+                Model.Set(CommonUtils.FieldBalance(index, nameof(BalanceOffsetStorage)), balanceOffsets);
+                AutoBind(Constants.OnChanged(CommonUtils.Field(index, "BalanceReal")), () => balanceOffsets.Refresh(index));
+                Model.EventManager.Bind<EPiggyBalanceOffset, long, int, float, float>(CommonUtils.Event(index, "AnimateBalanceOffsetChangeWithDelay"),
+                    (offset, value, _, delay, animTime) => AnimateBalanceOffset(balanceOffsets, index, (EPiggyBalanceReason)offset, value, delay, animTime));
+                Model.EventManager.Bind<EPiggyBalanceOffset, int, bool, float>(CommonUtils.Event(index, "AnimateBalanceOffsetReset"),
+                    (offset, _, animated, animTime) => AnimateBalanceOffset(balanceOffsets, index, (EPiggyBalanceReason)offset,
+                        -balanceOffsets.GetBalanceOffset((EPiggyBalanceReason)offset, index), 0f, animated ? animTime : 0f));
                 AutoBind<ECustomInputCode, bool>(CommonUtils.Event(index, "DeviceBtn"), (_, pressed) => OnDeviceBtn(index, pressed));
                 Model.EventManager.Bind<Vector3, float, int, float, float>(CommonUtils.Event(index, "FlyMoneyParticles"),
                     (from, flyTime, count, interval, scale) => FlyMoneyParticles(index, from, flyTime, count, interval, scale));
             }
+        }
+
+        private void AnimateBalanceOffset(BalanceOffsetStorage balanceOffsets, int place, EPiggyBalanceReason reason, long value, float delay, float animTime)
+        {
+            var applied = 0L;
+            EasingPath.EasingLinear(CreateNewPath().Wait(delay), animTime, 0f, 1f, progress =>
+            {
+                var target = (long)Math.Round(value * (double)progress);
+                balanceOffsets.ChangeBalanceOffset(reason, target - applied, place, false);
+                applied = target;
+            });
         }
 
         private void OnDeviceBtn(int place, bool pressed)
@@ -100,7 +119,6 @@ namespace SolreTec.Piggy
         private void UpdateThis()
         {
             _gameUpdater?.DoUpdate(Time.deltaTime);
-            _balanceOffsets?.DoUpdate(Time.deltaTime);
         }
 
         private void DestroyThis()
