@@ -39,6 +39,7 @@ namespace GameServer
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private readonly HttpListener _http = new HttpListener();
         private readonly TcpListener _tcp;
+        private readonly PlinkoRules _plinko = new PlinkoRules();
 
         public int Port { get; }
         public int TcpPort => ((IPEndPoint)_tcp.LocalEndpoint).Port;
@@ -50,6 +51,7 @@ namespace GameServer
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
             _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            AddRules("plinko", PModule.Plinko, _plinko);
         }
 
         internal void AddRules(string webModule, PModule module, IGameRules rules)
@@ -86,6 +88,11 @@ namespace GameServer
                     push(account, amount);
                 }
             }
+        }
+
+        public void QueuePlinkoRolls(params double[] rolls)
+        {
+            _plinko.QueueRolls(rolls);
         }
 
         public int SubscriberCount(string token)

@@ -126,7 +126,7 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header)

@@ -40,6 +40,12 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
         public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
 
         public Transform parent

@@ -1,4 +1,5 @@
 using org.ElvoMex.Tools.Internal;
+using SolreTec.Common.Internal.Client;
 using static org.ElvoMex.Core.Settings;
 
 namespace org.ElvoMex.Tools
@@ -14,6 +15,12 @@ namespace org.ElvoMex.Tools
         {
             get => GlobalModel.GetBool("DisableLoginSystem");
             set => GlobalModel.Set("DisableLoginSystem", value);
+        }
+
+        public static IGameClientMainRequester MainGameClient
+        {
+            get => GlobalModel.Get<IGameClientMainRequester>("MainGameClient");
+            set => GlobalModel.Set("MainGameClient", value);
         }
 
         public static string Language => GlobalModel.GetString("Language", "en");

@@ -30,7 +30,8 @@ namespace SolreTec.Common.Internal.Client
                 MobileOtp = request.MobileOtp,
                 Referrer = request.Referrer,
                 SkipFormats = request.SkipFormats,
-                Ping = request.Ping
+                Ping = request.Ping,
+                Plinko = request.Plinko
             };
         }
 
@@ -40,7 +41,8 @@ namespace SolreTec.Common.Internal.Client
             {
                 Status = (MwResponseGameStatus)response.Status,
                 StatusDescription = response.StatusDescription,
-                Device = response.Device
+                Device = response.Device,
+                Plinko = response.Plinko
             };
             res.Balances.Add(response.Balances);
             res.Events.AddRange(response.Events.Select(e => new MwGameEvent

@@ -11,5 +11,6 @@ namespace SolreTec.Common.Internal.Middleware
         public long Referrer { get; set; }
         public bool SkipFormats { get; set; }
         public PPing Ping { get; set; }
+        public PPlinkoRequest Plinko { get; set; }
     }
 }

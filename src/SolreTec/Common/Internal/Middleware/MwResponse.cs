@@ -19,6 +19,7 @@ namespace SolreTec.Common.Internal.Middleware
         public MwResponseGameStatus Status { get; set; }
         public string StatusDescription { get; set; }
         public PDevice Device { get; set; }
+        public PPlinkoResponse Plinko { get; set; }
         public RepeatedField<PBalance> Balances { get; } = new RepeatedField<PBalance>();
         public List<MwGameEvent> Events { get; } = new List<MwGameEvent>();
 

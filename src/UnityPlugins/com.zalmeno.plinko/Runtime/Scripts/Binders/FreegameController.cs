@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using org.ElvoMex.Core;
-using org.ElvoMex.Core.FiniteStateMachine.Behaviours.Events;
-using org.ElvoMex.Core.FiniteStateMachine.Context;
 using SolreTec.Plinko.Data;
 using SolreTec.Plinko.Views.Balls;
 using UnityEngine;
@@ -21,6 +19,7 @@ namespace SolreTec.Plinko {
         protected override void BindOnStart() {
             AutoBind<List<PlinkoBall>>("OnDroppedBallsListChanged", CheckList);
             Path.StopPath();
+            Path.Loop = true;
             Path.Wait(0.6f).
             Action(DropCheck);
         }

@@ -156,7 +156,7 @@ namespace SolreTec.Plinko {
         private void SendNewBall(GridNail start, GridNail end, DropData data) {
             var ball = _ballPool.Rent();
             ball.SetDataPath(data, _pathfinder.FindPath(start, end));
-            ball.BeginDrop(_aimBall.Ball.position, _aimBall.Ball.rotation);
+            ball.BeginDrop(_aimBall.Ball.position, _aimBall.Ball.rotation, 0f);
         }
 
         public void AddWinAmount(ulong win) {

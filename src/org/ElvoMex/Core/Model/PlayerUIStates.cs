@@ -1,0 +1,10 @@
+namespace org.ElvoMex.Core.Model
+{
+    public enum PlayerUIStates
+    {
+        None,
+        InGame,
+        Win,
+        Lose
+    }
+}
