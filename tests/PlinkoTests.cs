@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Google.Protobuf;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
-using org.ElvoMex.Internal;
 using org.ElvoMex.Tools;
 using SolreTec.Common.Internal.Client;
-using SolreTec.Common.Internal.TcpClient;
 using SolreTec.Plinko.Views.Balls;
 using SolreTec.Plinko.Views.Gates;
 using SolreTec.Plinko.Views.GridObjects;
@@ -23,8 +20,6 @@ namespace Tests
     public class PlinkoTests : IDisposable
     {
         private readonly GameServer.Server _server = new GameServer.Server();
-        private readonly ByteString _token = ByteString.CopyFrom(Guid.NewGuid().ToByteArray());
-        private readonly GameTcpClient _client;
         private readonly List<GridNail> _ends = new List<GridNail>();
         private readonly List<PlinkoBall> _dropped = new List<PlinkoBall>();
 
@@ -32,8 +27,9 @@ namespace Tests
         {
             Host.Reset();
             _server.Start();
-            _client = new GameTcpClient(new TcpConfig { Host = _server.Host, Port = _server.TcpPort, SendTimeoutMs = 5000 }, _token);
-            GlobalModelFields.MainGameClient = _client;
+            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
+            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
+            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
             Example.Scenes.Scenes.RegisterAll();
             SceneManager.LoadScene("Plinko");
             Settings.Model.EventManager.Bind<List<PlinkoBall>>("OnDroppedBallsListChanged", BallsChanged);
@@ -42,8 +38,7 @@ namespace Tests
 
         public void Dispose()
         {
-            GlobalModelFields.MainGameClient = null;
-            _client.Dispose();
+            Host.Reset();
             _server.Dispose();
         }
 
@@ -72,7 +67,6 @@ namespace Tests
             {
                 Assert.True(DateTime.UtcNow < until);
                 Host.Frame(0.05f);
-                _client.Update(0.05f);
                 Thread.Sleep(1);
             }
         }
@@ -81,7 +75,7 @@ namespace Tests
         {
             if (deposit > 0)
             {
-                _server.Deposit(KeyGenUtils.ToKeyString(_token), deposit);
+                _server.Deposit(KeyGenUtils.ToKeyString(GlobalModelFields.Services.TokenService.Token), deposit);
             }
             _server.QueuePlinkoRolls(rolls);
             Assert.True(Host.Click(GameObject.Find("DropButton")));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using SolreTec.Common.Tools;
 using SolreTec.Piggy.Tools;
 using SolreTec.Plinko;
 using SolreTec.Plinko.Data;
@@ -12,7 +13,7 @@ using UnityEngine.UI;
 
 namespace Example.Scenes
 {
-    // The Plinko scene: the start, the aim, a board of nails in rows of 7 and 6, its gates and the ball prefab.
+    // The Plinko scene: the app's start, Plinko's start, the aim, a board of nails in rows of 7 and 6, its gates and the ball prefab.
     public static class PlinkoScene
     {
         private const int Width = 7;
@@ -21,6 +22,7 @@ namespace Example.Scenes
 
         public static void Build()
         {
+            new GameObject("Startup").AddComponent<Startup>();
             var canvas = new GameObject("Canvas");
             var grid = Child(canvas, "Grid", Vector3.zero);
             var nails = new Dictionary<Vector2Int, GridNail>();

@@ -17,15 +17,21 @@ namespace org.ElvoMex.Tools
             set => GlobalModel.Set("DisableLoginSystem", value);
         }
 
+        public static string Language => GlobalModel.GetString("Language", "en");
+
+        public static bool LocalServerEnable => GlobalModel.GetBool("LocalServerEnable");
+
         public static IGameClientMainRequester MainGameClient
         {
             get => GlobalModel.Get<IGameClientMainRequester>("MainGameClient");
             set => GlobalModel.Set("MainGameClient", value);
         }
 
-        public static string Language => GlobalModel.GetString("Language", "en");
-
-        public static bool LocalServerEnable => GlobalModel.GetBool("LocalServerEnable");
+        public static Services Services
+        {
+            get => GlobalModel.Get<Services>("Services");
+            set => GlobalModel.Set("Services", value);
+        }
 
         public static long ReferrerId
         {
