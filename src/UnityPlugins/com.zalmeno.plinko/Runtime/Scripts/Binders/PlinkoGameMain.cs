@@ -45,7 +45,6 @@ namespace SolreTec.Plinko
             Model.Set("GameLogicInstance", _logic);
             Model.Set("NailDictionary", _grid.GetComponentsInChildren<GridNail>(true).ToDictionary(nail => nail.Position));
             Model.Set("DroppedBallsList", new List<PlinkoBall>());
-            Model.Set("Bet", _bet);
         }
 
         private void StartThis()
