@@ -44,6 +44,7 @@ namespace GameServer
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private readonly HttpListener _http = new HttpListener();
         private readonly TcpListener _tcp;
+        private readonly PlinkoRules _plinko = new PlinkoRules();
         private readonly SignIn _signIn = new SignIn();
 
         public RocketRules Rocket { get; }
@@ -58,6 +59,7 @@ namespace GameServer
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
             _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            AddRules("plinko", PModule.Plinko, _plinko);
             Lobby = new LobbyRules(this);
             AddRules("lobby", PModule.PGamesUnknownOrAll, Lobby);
             Rocket = new RocketRules(PushGame);
@@ -109,6 +111,11 @@ namespace GameServer
                     push(account, amount);
                 }
             }
+        }
+
+        public void QueuePlinkoRolls(params double[] rolls)
+        {
+            _plinko.QueueRolls(rolls);
         }
 
         public int SubscriberCount(string token)
