@@ -15,7 +15,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Google.Protobuf;
 using org.ElvoMex.Tools.Internal;
-using SolreTec.Common.Internal.LocalServer;
 using Log = org.ElvoMex.Core.Log;
 
 namespace SolreTec.WebInternal
