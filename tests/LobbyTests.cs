@@ -252,6 +252,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PlayButtonOpensTheGameAndTheLobbyButtonReturns()
+        {
+            ToReady();
+            _server.Lobby.Deposit(Token, 1001, 100);
+            Assert.True(Until(() => GameObject.Find("GameRocket").GetComponent<Button>().interactable));
+            Host.Click(GameObject.Find("GameRocket"));
+            Assert.Equal("Mobile_Rocket", SceneManager.GetActiveScene().name);
+            Assert.True(Until(() => Settings.Model.GetLong("P1BalanceReal") == 100));
+            Host.Click(GameObject.Find("LobbyButton"));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Mobile_Lobby"));
+        }
+
+        [Fact]
         public void CashInAndCashOutAreNotified()
         {
             ToReady();

@@ -1,12 +1,10 @@
 using System;
 using System.Threading;
-using Google.Protobuf;
 using org.ElvoMex.Core;
 using org.ElvoMex.Internal;
 using org.ElvoMex.Tools;
 using RocketGame.Game;
 using SolreTec.Common.Internal.Client;
-using SolreTec.Common.Internal.TcpClient;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,8 +14,6 @@ namespace Tests
     public sealed class RocketTests : IDisposable
     {
         private readonly GameServer.Server _server = new GameServer.Server(0, 0);
-        private readonly ByteString _token = ByteString.CopyFrom(Guid.NewGuid().ToByteArray());
-        private readonly GameTcpClient _client;
 
         public RocketTests()
         {
@@ -26,8 +22,9 @@ namespace Tests
             _server.Rocket.BetSeconds = 1;
             _server.Rocket.PauseSeconds = 0.5;
             _server.Rocket.Growth = 1;
-            _client = new GameTcpClient(new TcpConfig { Host = _server.Host, Port = _server.TcpPort, SendTimeoutMs = 5000 }, _token);
-            GlobalModelFields.MainGameClient = _client;
+            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
+            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
+            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
             Example.Scenes.Scenes.RegisterAll();
             SceneManager.LoadScene("Mobile_Rocket");
         }
@@ -35,11 +32,10 @@ namespace Tests
         public void Dispose()
         {
             Host.Reset();
-            _client.Dispose();
             _server.Dispose();
         }
 
-        private string TokenHex => KeyGenUtils.ToKeyString(_token);
+        private static string TokenHex => KeyGenUtils.ToKeyString(GlobalModelFields.Services.TokenService.Token);
         private string PlayerState => Settings.Model.Get<org.ElvoMex.Core.FiniteStateMachine.FSM>("P1PlayerFsm")?.CurrentStateName;
         private static string MainState => Settings.Fsm?.CurrentStateName;
 
@@ -48,7 +44,6 @@ namespace Tests
             var until = DateTime.UtcNow.AddSeconds(seconds);
             while (!done() && DateTime.UtcNow < until)
             {
-                _client.Update(0.02f);
                 Host.Frame(0.02f);
                 Thread.Sleep(10);
             }
@@ -81,9 +76,13 @@ namespace Tests
             Until(() => MainState == "Ready");
         }
 
-        [Fact]
-        public void BetTakenAtTheMultiplierIsPaid()
+        [Theory]
+        [InlineData("Mobile_Rocket")]
+        [InlineData("Web_Rocket")]
+        public void BetTakenAtTheMultiplierIsPaid(string scene)
         {
+            Host.Reset();
+            SceneManager.LoadScene(scene);
             _server.Rocket.MinCrashKf = 1000;
             BetAndWaitPlay();
             Click("MainButton");

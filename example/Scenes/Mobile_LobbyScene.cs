@@ -21,7 +21,7 @@ namespace Example.Scenes
             var game = Child(canvas, "GameRocket");
             var item = game.AddComponent<MobileLobbyGameItem>();
             Host.Set(item, "_playBtn", game.AddComponent<Button>());
-            Host.Set(item, "_sceneName", "RocketGame");
+            Host.Set(item, "_sceneName", "Mobile_Rocket");
 
             var pinButton = Child(canvas, "PinHideBtn");
             var pinHide = pinButton.AddComponent<MobilePinCodeHideBtn>();

@@ -1,8 +1,11 @@
 using System;
 using System.Reflection;
 using org.ElvoMex.Tools;
+using org.ElvoMex.Tools.Anims.AnimCore;
+using SolreTec.Common.Tools;
 using SolreTec.Piggy.Tools;
 using SolreTec.RocketGameMobile;
+using SolreTec.RocketGameWL;
 using SolreTec.RocketGameWL._SRC;
 using SolreTec.RocketGameWL.UI.Jp;
 using TMPro;
@@ -11,11 +14,18 @@ using UnityEngine.UI;
 
 namespace Example.Scenes
 {
-    // The mobile Rocket: the game's main and player FSMs, the player with its texts and buttons, the jackpots.
+    // The mobile Rocket: the app's start (kept from the launcher when there is one), the game's main and player FSMs,
+    // the player with its texts, auto panel and buttons, the jackpots with their scroller.
     public static class Mobile_RocketScene
     {
         public static void Build()
         {
+            Game(false);
+        }
+
+        internal static void Game(bool webClient)
+        {
+            Host.Set(new GameObject("Startup").AddComponent<Startup>(), "_webClient", webClient);
             var main = new GameObject("RocketGameMain");
             main.AddComponent<WebRocketGameMain>();
             main.AddComponent<RocketPlayerFsmHp>();
@@ -31,6 +41,12 @@ namespace Example.Scenes
             var balance = Child(player, "BalanceText");
             balance.AddComponent<TextMeshProUGUI>();
             Host.Set(balance.AddComponent<TMPMoneyDataBind>(), "_textModelName", "P1Balance");
+            var win = Child(player, "WinText");
+            Host.Set(win.AddComponent<WlRocketPlayerWinText>(), "_text", win.AddComponent<TextMeshProUGUI>());
+            var jp = Child(player, "JpText");
+            Host.Set(jp.AddComponent<WlRocketPlayerJpText>(), "_jpText", jp.AddComponent<TextMeshProUGUI>());
+            var autoPanel = Child(player, "AutoPanel");
+            Host.Set(autoPanel.AddComponent<RocketPlayerAutoTopPanelEnabler>(), "_openCloseAnim", autoPanel.AddComponent<AxAnim>());
             foreach (var name in new[] { "MainButton", "BetUp", "BetDown", "Auto", "LobbyButton" })
             {
                 var button = Child(player, name);
@@ -43,9 +59,14 @@ namespace Example.Scenes
             Host.Set(space, "_emptySpace", Child(jackpots, "EmptySpace"));
             Host.Set(space, "_jpBar", Child(jackpots, "JpBar"));
             Host.Set(space, "_jpSmallBar", Child(jackpots, "JpSmallBar"));
+            var list = Child(jackpots, "JackpotList");
+            var scroller = jackpots.AddComponent<MobileJackpotScroller>();
+            Host.Set(scroller, "_gridLayout", list.AddComponent<CenteredGridLayoutGroup>());
+            Host.Set(scroller, "_containerRect", list.transform);
+            Host.Set(scroller, "_parentRect", jackpots.transform);
             for (var order = 1; order <= 2; order++)
             {
-                var item = Child(jackpots, $"Jackpot{order}");
+                var item = Child(list, $"Jackpot{order}");
                 var view = Child(item, "View").AddComponent<JackpotItemViewWL>();
                 Host.Set(view, "_name", Child(view.gameObject, "Name").AddComponent<TextMeshProUGUI>());
                 Host.Set(view, "_value", Child(view.gameObject, "Value").AddComponent<TextMeshProUGUI>());

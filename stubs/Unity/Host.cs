@@ -94,11 +94,12 @@ namespace UnityEngine
                 return false;
             var button = target.GetComponent<Button>();
             var handlers = target.GetComponents<IPointerClickHandler>();
-            if (button && button.interactable && button.isActiveAndEnabled)
+            var clickable = button && button.interactable;
+            if (clickable && button.isActiveAndEnabled)
                 button.onClick.Invoke();
             foreach (var handler in handlers)
                 handler.OnPointerClick(new PointerEventData());
-            return button && button.interactable || handlers.Length > 0;
+            return clickable || handlers.Length > 0;
         }
 
         public static void SetScreen(int width, int height, Rect safeArea)

@@ -7,6 +7,7 @@ using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Internal;
 using SolreTec.Common.Auth;
 using SolreTec.Common.Internal.TcpClient;
+using SolreTec.WebInternal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static org.ElvoMex.Core.Settings;
@@ -16,6 +17,7 @@ namespace SolreTec.Common.Tools
     public class Startup : MonoBehaviourTool
     {
         [SerializeField] private string _settingsFile = "ClientSettings.json";
+        [SerializeField] private bool _webClient;
 
         private static Startup _instance;
         private GameTcpClient _client;
@@ -43,7 +45,14 @@ namespace SolreTec.Common.Tools
             LoadSettings();
             AuthService.Instance = new AuthService($"http://{GlobalModel.GetString("ServerHost")}:{GlobalModel.GetInt("ServerPort")}/", GlobalModel.GetString("DefaultStartPhone"));
             GlobalModelFields.Services = new Services(new TokenService(), new QrScannerService());
-            Connect();
+            if (_webClient || GlobalModel.GetBool("WebClient"))
+            {
+                ConnectWeb();
+            }
+            else
+            {
+                Connect();
+            }
             IsInitialized = true;
         }
 
@@ -84,8 +93,22 @@ namespace SolreTec.Common.Tools
             GlobalModelFields.MainGameClient = _client;
         }
 
+        private void ConnectWeb()
+        {
+            GalleNoTools.LoadInfo();
+            if (string.IsNullOrEmpty(GlobalModelFields.Test.DebugBaseUrl))
+            {
+                GlobalModel.Set("DebugBaseUrl", $"http://{GlobalModel.GetString("ServerHost")}:{GlobalModel.GetInt("ServerPort")}/");
+            }
+            GlobalModelFields.MainGameClient = gameObject.AddComponent<WebGameClient>();
+        }
+
         private void UpdateClient()
         {
+            if (_client == null)
+            {
+                return;
+            }
             _oldClient?.Dispose();
             _oldClient = null;
             if (!_clientToken.Equals(GlobalModelFields.Services.TokenService.Token))

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using RocketGame.Game;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
+using org.ElvoMex.Tools;
 using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
 using ZalmeNo.Internal.Proto.Stellar;
@@ -35,6 +36,7 @@ namespace SolreTec.RocketGame.InternalRocket
             return _client.Request(new MwRocketRequest
             {
                 Module = _module,
+                Referrer = GlobalModelFields.ReferrerId,
                 Connection = new PConnection { Type = PRequestType.Subscribe, Modules = { _module } },
                 Action = action,
                 Place = place,
