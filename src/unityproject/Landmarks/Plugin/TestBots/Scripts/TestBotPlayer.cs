@@ -1,6 +1,5 @@
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.FiniteStateMachine;
-using org.ElvoMex.Core.FiniteStateMachine.Context;
 using org.ElvoMex.Core.Model;
 using GameEvent = SolreTec.Common.GameComponents.GameEvent;
 using SolreTec.Common.Internal.Middleware;

@@ -1,5 +1,4 @@
 using System;
-using org.ElvoMex.Tools.Exceptions;
 using UnityEngine;
 
 namespace SolreTec.TestBots {

@@ -1,4 +1,5 @@
 using System;
+using org.ElvoMex.Core;
 using org.ElvoMex.Core.FiniteStateMachine;
 using org.ElvoMex.Core.Model;
 using SolreTec.Common;

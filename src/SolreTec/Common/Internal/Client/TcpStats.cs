@@ -1,0 +1,6 @@
+namespace SolreTec.Common.Internal.Client
+{
+    public class TcpStats
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolreTec.Common.Tools.CacheDeviceNames
+{
+    public class DeviceNamesCache
+    {
+        public DeviceNamesCache(bool persistent)
+        {
+        }
+    }
+}

@@ -1,6 +1,0 @@
-namespace SolreTec.TestBots
-{
-    public class DeviceNamesUpdater
-    {
-    }
-}

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public sealed class TestBotsTests : IDisposable
+    {
+        private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotWeb", "BotLogFile" };
+        private readonly GameServer.Server _server = new GameServer.Server(0, 0);
+        private readonly string _log = Path.GetTempFileName();
+
+        public TestBotsTests()
+        {
+            Host.Reset();
+            _server.Start();
+            _server.Rocket.BetSeconds = 1;
+            _server.Rocket.PauseSeconds = 0.5;
+            _server.Rocket.Growth = 1;
+            _server.Rocket.MaxCrashKf = 300;
+            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
+            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
+            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
+            Environment.SetEnvironmentVariable("BotDevices", "1");
+            Environment.SetEnvironmentVariable("BotLogFile", _log);
+            Example.Scenes.Scenes.RegisterAll();
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            _server.Dispose();
+            foreach (var name in Variables)
+            {
+                Environment.SetEnvironmentVariable(name, null);
+            }
+            File.Delete(_log);
+        }
+
+        private string[] Lines()
+        {
+            using var reader = new StreamReader(new FileStream(_log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+            return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        private void Until(Func<bool> done)
+        {
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while (!done() && DateTime.UtcNow < until)
+            {
+                Host.Frame(0.02f);
+                Thread.Sleep(10);
+            }
+
+            Assert.True(done());
+        }
+
+        private void PlayRounds(bool web, long deposit)
+        {
+            Environment.SetEnvironmentVariable("BotWeb", web.ToString());
+            SceneManager.LoadScene("TestBots");
+            Until(() => Lines().Any(l => l.Contains(" Round=1 ")));
+            if (deposit > 0)
+            {
+                _server.Deposit(Regex.Match(Lines()[0], "token=(\\w+)").Groups[1].Value, deposit);
+            }
+            Until(() => Lines().Count(l => l.Contains(" Round=1 ")) >= 4);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DevicePlaysRoundsAfterADeposit(bool web)
+        {
+            PlayRounds(web, 1000);
+            Until(() => Lines().Any(l => l.Contains(" Win=") || l.Contains(" Lose=")));
+            Assert.Contains(Lines(), l => l.Contains("account=1") && l.Contains("place=1 Bet=10 [Balance="));
+        }
+
+        [Fact]
+        public void DeviceWithoutBalanceLogsNoBet()
+        {
+            PlayRounds(false, 0);
+            Assert.DoesNotContain(Lines(), l => l.Contains(" Bet="));
+        }
+    }
+}
