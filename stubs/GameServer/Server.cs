@@ -63,6 +63,7 @@ namespace GameServer
             Rocket = new RocketRules(PushGame);
             AddRules("rocket", PModule.Rocket, Rocket);
             AddRules("pilot", PModule.PGamesPilot, Rocket);
+            AddRules("piggy", PModule.PGamesPiggy, new PiggyRules());
         }
 
         private void PushGame(Func<string, PResponse> tcp, Func<string, PWebModuleEvent> web)
