@@ -12,5 +12,6 @@ namespace SolreTec.Common.Internal.Middleware
         public bool SkipFormats { get; set; }
         public PPing Ping { get; set; }
         public MwPiggyRequest Piggy { get; set; }
+        public PPlinkoRequest Plinko { get; set; }
     }
 }
