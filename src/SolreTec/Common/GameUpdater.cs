@@ -90,9 +90,15 @@ namespace SolreTec.Common
                 }
             }
 
+            if (!CheckAvailableBalanceUpdate())
+            {
+                ResponseLastTime = DateTime.Now;
+                return;
+            }
+
             CheckDisconnect();
 
-            if (!_requesting && _time >= _nextRequestTime && CheckAvailableBalanceUpdate())
+            if (!_requesting && _time >= _nextRequestTime)
             {
                 SendRequest();
             }
