@@ -23,11 +23,6 @@ namespace SolreTec.Common
         private float _time;
         private float _nextRequestTime;
 
-        protected static class GameUtils
-        {
-            public static string FormatValue(long value, string valueFormat, string currency) => org.ElvoMex.Core.GameUtils.FormatValue(value, valueFormat, currency);
-        }
-
         protected DynamicModel Model { get; }
         protected IGameClientMainRequester GameClient { get; }
         protected DateTime ResponseLastTime { get; set; } = DateTime.Now;

@@ -4,6 +4,7 @@ using SolreTec.Common;
 using SolreTec.Common.GameComponents.GameEvent;
 using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
+using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
 using org.ElvoMex.Core.Translation;
 using org.ElvoMex.Tools;
