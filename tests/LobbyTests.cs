@@ -268,7 +268,7 @@ namespace Tests
         public void CashInAndCashOutAreNotified()
         {
             ToReady();
-            var text = GameObject.Find("MessageNotify").GetComponentInChildren<TMP_Text>();
+            var text = GameObject.Find("MessageNotify").GetComponentsInChildren<TMP_Text>()[0];
             _server.Lobby.Deposit(Token, 1001, 500);
             Assert.True(Until(() => text.text == "Cash in: 5.00"));
             _server.Lobby.Deposit(Token, 1001, -200);

@@ -54,7 +54,7 @@ namespace Tests
         {
             foreach (var ball in _dropped.Except(balls).ToList())
             {
-                _ends.Add(Nails.Values.OrderBy(nail => Vector3.Distance(nail.transform.position, ball.transform.position)).First());
+                _ends.Add(Nails.Values.OrderBy(nail => (nail.transform.position - ball.transform.position).magnitude).First());
                 _dropped.Remove(ball);
             }
             _dropped.AddRange(balls.Except(_dropped));

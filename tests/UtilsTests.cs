@@ -112,7 +112,11 @@ namespace Tests
             var rectTransform = new GameObject("Area").GetComponent<RectTransform>();
             rectTransform.sizeDelta = new Vector2(200, 100);
             for (var i = 0; i < 100; i++)
-                Assert.True(rectTransform.rect.Contains(rectTransform.GetRandomInsidePoint()));
+            {
+                var point = rectTransform.GetRandomInsidePoint();
+                Assert.InRange(point.x, rectTransform.rect.min.x, rectTransform.rect.max.x);
+                Assert.InRange(point.y, rectTransform.rect.min.y, rectTransform.rect.max.y);
+            }
         }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
 
         public static float time { get; internal set; }
-
-        public static int frameCount { get; internal set; }
     }
 
     public static class Screen
@@ -34,7 +32,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string absoluteURL { get; internal set; } = "";
+        public static string absoluteURL { get; } = "";
 
         public static void OpenURL(string url) => Console.WriteLine($"OpenURL {url}");
     }
@@ -99,8 +97,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-
         private int _state;
 
         public static int StringToHash(string name)
@@ -113,11 +109,9 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) => _state = stateNameHash;
 
-        public void Play(string stateName) => _state = StringToHash(stateName);
-
-        public void SetBool(string name, bool value) => _bools[name] = value;
-
-        public bool GetBool(string name) => _bools.TryGetValue(name, out var value) && value;
+        public void SetBool(string name, bool value)
+        {
+        }
 
         public void SetTrigger(string name)
         {
@@ -140,13 +134,15 @@ namespace UnityEngine
     {
         [SerializeField] private float _duration = 5;
 
-        public bool isPlaying { get; private set; }
-
         public MainModule main => new MainModule(this);
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) => isPlaying = false;
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        {
+        }
 
         public void Clear()
         {
@@ -161,11 +157,7 @@ namespace UnityEngine
                 _system = system;
             }
 
-            public float duration
-            {
-                get => _system._duration;
-                set => _system._duration = value;
-            }
+            public float duration => _system._duration;
         }
     }
 
@@ -176,7 +168,5 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         [field: SerializeField] public float alpha { get; set; } = 1;
-
-        [field: SerializeField] public bool interactable { get; set; } = true;
     }
 }

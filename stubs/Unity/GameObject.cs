@@ -13,10 +13,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         internal bool _dontDestroyOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -101,8 +97,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
@@ -117,17 +111,6 @@ namespace UnityEngine
             result.AddRange(_components.OfType<T>());
             foreach (Transform child in transform)
                 child.gameObject.GetComponentsInChildren(includeInactive, result);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var component = t.gameObject.GetComponent<T>();
-                if (component != null)
-                    return component;
-            }
-            return default;
         }
     }
 
@@ -147,43 +130,16 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => _gameObject.GetComponentsInChildren(includeInactive, result);
-
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
     {
-        [SerializeField] private bool _enabled = true;
-
         internal bool _awoken;
         internal bool _onEnableCalled;
         internal bool _started;
-
-        public bool enabled
-        {
-            get => _enabled;
-            set
-            {
-                if (_enabled == value)
-                    return;
-                _enabled = value;
-                if (!_gameObject.activeInHierarchy || Host.Loading)
-                    return;
-                if (value)
-                    Activate();
-                else
-                    Deactivate();
-            }
-        }
 
         public bool isActiveAndEnabled => _onEnableCalled && _gameObject.activeInHierarchy;
 
@@ -194,7 +150,7 @@ namespace UnityEngine
                 _awoken = true;
                 SendMessage("Awake");
             }
-            if (_enabled && !_onEnableCalled && !_destroyed)
+            if (!_onEnableCalled && !_destroyed)
             {
                 _onEnableCalled = true;
                 SendMessage("OnEnable");
@@ -245,7 +201,5 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
 
         public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
-
-        public void CancelInvoke() => Host.CancelInvoke(this, null);
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
             _inFrame = true;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             _behaviours.RemoveAll(b => b._destroyed);
             var behaviours = _behaviours.ToArray();
             foreach (var b in behaviours.Where(b => !b._started && b.isActiveAndEnabled))
@@ -109,8 +108,6 @@ namespace UnityEngine
             Screen.safeArea = safeArea;
         }
 
-        public static void SetAbsoluteURL(string url) => Application.absoluteURL = url;
-
         public static void Set(object target, string field, object value)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)
@@ -150,7 +147,6 @@ namespace UnityEngine
             _mainThread.Clear();
             _pendingScene = null;
             Time.time = 0;
-            Time.frameCount = 0;
         }
 
         internal static void Register(GameObject obj) => _objects.Add(obj);
@@ -160,7 +156,7 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour target, string method, float time) => _invokes.Add((target, method, Time.time + time));
 
         internal static void CancelInvoke(MonoBehaviour target, string method) =>
-            _invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
+            _invokes.RemoveAll(i => i.Target == target && i.Method == method);
 
         internal static void DestroyLater(Object obj)
         {

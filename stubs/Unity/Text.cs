@@ -26,11 +26,13 @@ namespace Coffee.UIExtensions
     {
         [field: SerializeField] public float scale { get; set; } = 1;
 
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
 
         public void Clear()
         {

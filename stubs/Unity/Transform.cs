@@ -16,12 +16,6 @@ namespace UnityEngine
 
         [field: SerializeField] public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value.x, value.y, value.z);
-        }
-
         public Vector3 position
         {
             get => _parent ? _parent.TransformPoint(localPosition) : localPosition;
@@ -48,11 +42,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value);
-        }
+        public Transform parent => _parent;
 
         public Transform root => _parent ? _parent.root : this;
 
@@ -121,15 +111,13 @@ namespace UnityEngine
 
         [field: SerializeField] public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 
-        [field: SerializeField] public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
         public Vector2 anchoredPosition
         {
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public class UnityEvent
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
@@ -16,29 +14,10 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => _listeners.Remove(call);
 
-        public void RemoveAllListeners() => _listeners.Clear();
-
         public void Invoke()
         {
             foreach (var listener in _listeners.ToArray())
                 listener();
-        }
-    }
-
-    public class UnityEvent<T0>
-    {
-        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-
-        public void RemoveAllListeners() => _listeners.Clear();
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (var listener in _listeners.ToArray())
-                listener(arg0);
         }
     }
 }
@@ -79,8 +58,6 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         [field: SerializeField] public float minHeight { get; set; } = -1;
-
-        [field: SerializeField] public float minWidth { get; set; } = -1;
     }
 
     public class GridLayoutGroup : MonoBehaviour
