@@ -7,7 +7,7 @@ namespace SolreTec.Common.Internal.TcpClient
 {
     public class WebGameClientLocaleModule : WebGameClientModule
     {
-        public WebGameClientLocaleModule(string token, Action<PWebModuleEvent> onReceiveCallback, string urlDebug = null, string session = null)
+        public WebGameClientLocaleModule(string token, Action<PWebModuleEvent> onReceiveCallback, string urlDebug, string session)
             : base(token, onReceiveCallback, GlobalModel.GetString("LocalServerUrl", urlDebug), session)
         {
         }

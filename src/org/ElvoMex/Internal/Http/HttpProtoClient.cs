@@ -29,7 +29,7 @@ namespace org.ElvoMex.Internal.Http
         private readonly HttpClient _http = new HttpClient();
         private CancellationTokenSource _cancel = new CancellationTokenSource();
 
-        public HttpProtoClient(HttpConfig config, ILog logger, SimplePacker<TReq> packer, SimpleUnPacker<TRes> unPacker, bool cancelAllOnSceneChange = false)
+        public HttpProtoClient(HttpConfig config, ILog logger, SimplePacker<TReq> packer, SimpleUnPacker<TRes> unPacker, bool cancelAllOnSceneChange)
         {
             _config = config;
             _logger = logger;
