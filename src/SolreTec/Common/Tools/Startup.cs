@@ -42,7 +42,7 @@ namespace SolreTec.Common.Tools
             }
             _instance = this;
             DontDestroyOnLoad(gameObject);
-            LoadSettings();
+            LoadSettings(_settingsFile);
             AuthService.Instance = new AuthService($"http://{GlobalModel.GetString("ServerHost")}:{GlobalModel.GetInt("ServerPort")}/", GlobalModel.GetString("DefaultStartPhone"));
             GlobalModelFields.Services = new Services(new TokenService(), new QrScannerService());
             if (_webClient || GlobalModel.GetBool("WebClient"))
@@ -56,9 +56,9 @@ namespace SolreTec.Common.Tools
             IsInitialized = true;
         }
 
-        private void LoadSettings()
+        public static void LoadSettings(string file)
         {
-            using var stream = typeof(Startup).Assembly.GetManifestResourceStream(_settingsFile);
+            using var stream = typeof(Startup).Assembly.GetManifestResourceStream(file);
             foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(stream))
             {
                 var value = WebUtils.GetParamValue(pair.Key, pair.Value.ToString());

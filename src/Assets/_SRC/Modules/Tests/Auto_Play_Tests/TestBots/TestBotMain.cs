@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Google.Protobuf;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
+using SolreTec.Common.Tools;
 using SolreTec.RocketGameWL;
 using UnityEngine;
 
@@ -10,8 +11,6 @@ namespace SolreTec.TestBots
 {
     public abstract class TestBotMain : MonoBehaviourTool
     {
-        [SerializeField] private string _settingsFile = "TestBotSettings.json";
-
         private readonly List<TestBotDevice> _devices = new List<TestBotDevice>();
         private FastLogger _logger;
 
@@ -28,7 +27,7 @@ namespace SolreTec.TestBots
 
         private void StartThis()
         {
-            TestCfg.Load(_settingsFile);
+            Startup.LoadSettings("TestBotSettings.json");
             _logger = new FastLogger(TestCfg.Settings.LogFile);
             for (var index = 1; index <= TestCfg.Settings.Devices; index++)
             {
