@@ -20,12 +20,12 @@ namespace Example.Scenes
     {
         public static void Build()
         {
-            Game(false);
+            Game("ClientSettings.json");
         }
 
-        internal static void Game(bool webClient)
+        internal static void Game(string settingsFile)
         {
-            Host.Set(new GameObject("Startup").AddComponent<Startup>(), "_webClient", webClient);
+            Host.Set(new GameObject("Startup").AddComponent<Startup>(), "_settingsFile", settingsFile);
             var main = new GameObject("RocketGameMain");
             main.AddComponent<WebRocketGameMain>();
             main.AddComponent<RocketPlayerFsmHp>();

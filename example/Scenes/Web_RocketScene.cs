@@ -1,11 +1,11 @@
 namespace Example.Scenes
 {
-    // The web Rocket: the mobile Rocket's objects with a Startup that plays over the web client (HTTP and WebSocket).
+    // The web Rocket: the mobile Rocket's objects; the web build's settings (WebClient) make Startup play over HTTP and WebSocket.
     public static class Web_RocketScene
     {
         public static void Build()
         {
-            Mobile_RocketScene.Game(true);
+            Mobile_RocketScene.Game("WebClientSettings.json");
         }
     }
 }

@@ -17,7 +17,6 @@ namespace SolreTec.Common.Tools
     public class Startup : MonoBehaviourTool
     {
         [SerializeField] private string _settingsFile = "ClientSettings.json";
-        [SerializeField] private bool _webClient;
 
         private static Startup _instance;
         private GameTcpClient _client;
@@ -45,7 +44,7 @@ namespace SolreTec.Common.Tools
             LoadSettings(_settingsFile);
             AuthService.Instance = new AuthService($"http://{GlobalModel.GetString("ServerHost")}:{GlobalModel.GetInt("ServerPort")}/", GlobalModel.GetString("DefaultStartPhone"));
             GlobalModelFields.Services = new Services(new TokenService(), new QrScannerService());
-            if (_webClient || GlobalModel.GetBool("WebClient"))
+            if (GlobalModel.GetBool("WebClient"))
             {
                 ConnectWeb();
             }
