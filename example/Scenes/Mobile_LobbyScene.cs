@@ -1,3 +1,4 @@
+using SolreTec.Common.Tools;
 using SolreTec.RocketGameMobile;
 using SolreTec.RocketGameMobile._SRC;
 using SolreTec.RocketGameMobile._SRC.MobileLobby;
@@ -10,11 +11,13 @@ using UnityEngine.UI;
 
 namespace Example.Scenes
 {
-    // The mobile lobby: its main behaviour with the lobby's FSM and the views bound to its model.
+    // The mobile lobby: the app's start (kept from the launcher when there is one), its main behaviour with the lobby's FSM
+    // and the views bound to its model.
     public static class Mobile_LobbyScene
     {
         public static void Build()
         {
+            new GameObject("Startup").AddComponent<Startup>();
             new GameObject("Lobby").AddComponent<MobileLobbyMain>();
             var canvas = new GameObject("Canvas");
 
