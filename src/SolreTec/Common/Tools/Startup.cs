@@ -17,7 +17,6 @@ namespace SolreTec.Common.Tools
     public class Startup : MonoBehaviourTool
     {
         [SerializeField] private string _settingsFile = "ClientSettings.json";
-        [SerializeField] private bool _webClient;
 
         private static Startup _instance;
         private GameTcpClient _client;
@@ -42,10 +41,10 @@ namespace SolreTec.Common.Tools
             }
             _instance = this;
             DontDestroyOnLoad(gameObject);
-            LoadSettings();
+            LoadSettings(_settingsFile);
             AuthService.Instance = new AuthService($"http://{GlobalModel.GetString("ServerHost")}:{GlobalModel.GetInt("ServerPort")}/", GlobalModel.GetString("DefaultStartPhone"));
             GlobalModelFields.Services = new Services(new TokenService(), new QrScannerService());
-            if (_webClient || GlobalModel.GetBool("WebClient"))
+            if (GlobalModel.GetBool("WebClient"))
             {
                 ConnectWeb();
             }
@@ -56,9 +55,9 @@ namespace SolreTec.Common.Tools
             IsInitialized = true;
         }
 
-        private void LoadSettings()
+        public static void LoadSettings(string file)
         {
-            using var stream = typeof(Startup).Assembly.GetManifestResourceStream(_settingsFile);
+            using var stream = typeof(Startup).Assembly.GetManifestResourceStream(file);
             foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(stream))
             {
                 var value = WebUtils.GetParamValue(pair.Key, pair.Value.ToString());

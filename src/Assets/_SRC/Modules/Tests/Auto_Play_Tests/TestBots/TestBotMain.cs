@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using Google.Protobuf;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
-using SolreTec.RocketGameWL;
+using SolreTec.Common.Tools;
 using UnityEngine;
 
 namespace SolreTec.TestBots
 {
     public abstract class TestBotMain : MonoBehaviourTool
     {
-        [SerializeField] private string _settingsFile = "TestBotSettings.json";
-
         private readonly List<TestBotDevice> _devices = new List<TestBotDevice>();
         private FastLogger _logger;
 
@@ -28,14 +26,12 @@ namespace SolreTec.TestBots
 
         private void StartThis()
         {
-            TestCfg.Load(_settingsFile);
+            Startup.LoadSettings("TestBotSettings.json");
             _logger = new FastLogger(TestCfg.Settings.LogFile);
             for (var index = 1; index <= TestCfg.Settings.Devices; index++)
             {
                 var token = ByteString.CopyFrom(Guid.NewGuid().ToByteArray());
-                _devices.Add(TestCfg.Settings.Web
-                    ? new TestBotDeviceRocketWeb(token, index, index, _logger, CreatePlayer)
-                    : CreateDevice(token, index, index, _logger, CreatePlayer));
+                _devices.Add(CreateDevice(token, index, index, _logger, CreatePlayer));
             }
         }
 
