@@ -11,7 +11,7 @@ namespace Tests
 {
     public sealed class TestBotsTests : IDisposable
     {
-        private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotLogFile" };
+        private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotWeb", "BotLogFile" };
         private readonly GameServer.Server _server = new GameServer.Server(0, 0);
         private readonly string _log = Path.GetTempFileName();
 
@@ -62,7 +62,8 @@ namespace Tests
 
         private void PlayRounds(bool web, long deposit)
         {
-            SceneManager.LoadScene(web ? "Web_TestBots" : "TestBots");
+            Environment.SetEnvironmentVariable("BotWeb", web.ToString());
+            SceneManager.LoadScene("TestBots");
             Until(() => Lines().Any(l => l.Contains(" Round=1 ")));
             if (deposit > 0)
             {

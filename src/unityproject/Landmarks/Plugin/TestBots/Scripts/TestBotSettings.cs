@@ -9,6 +9,7 @@ namespace SolreTec.TestBots
         public int TcpPort => GlobalModel.GetInt("ServerTcpPort");
         public int Devices => GlobalModel.GetInt("BotDevices");
         public int Players => GlobalModel.GetInt("BotPlayers");
+        public bool Web => GlobalModel.GetBool("BotWeb");
         public string LogFile => GlobalModel.GetString("BotLogFile");
     }
 }

@@ -4,6 +4,7 @@ using Google.Protobuf;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
 using SolreTec.Common.Tools;
+using SolreTec.RocketGameWL;
 using UnityEngine;
 
 namespace SolreTec.TestBots
@@ -31,7 +32,9 @@ namespace SolreTec.TestBots
             for (var index = 1; index <= TestCfg.Settings.Devices; index++)
             {
                 var token = ByteString.CopyFrom(Guid.NewGuid().ToByteArray());
-                _devices.Add(CreateDevice(token, index, index, _logger, CreatePlayer));
+                _devices.Add(TestCfg.Settings.Web
+                    ? new TestBotDeviceRocketWeb(token, index, index, _logger, CreatePlayer)
+                    : CreateDevice(token, index, index, _logger, CreatePlayer));
             }
         }
 
