@@ -48,11 +48,8 @@ namespace SolreTec.Common.Internal.Middleware
 
     public class GameTcpException<T> : Exception
     {
-        public T Status { get; }
-
         public GameTcpException(T status, string message) : base(message)
         {
-            Status = status;
         }
     }
 }
