@@ -1,14 +1,13 @@
 using System;
 using SolreTec.Internal.Proto.GalleNo;
 using SolreTec.WebInternal;
-using static org.ElvoMex.Core.Settings;
 
 namespace SolreTec.Common.Internal.TcpClient
 {
     public class WebGameClientLocaleModule : WebGameClientModule
     {
         public WebGameClientLocaleModule(string token, Action<PWebModuleEvent> onReceiveCallback, string urlDebug, string session)
-            : base(token, onReceiveCallback, GlobalModel.GetString("LocalServerUrl", urlDebug), session)
+            : base(token, onReceiveCallback, urlDebug, session)
         {
         }
     }
