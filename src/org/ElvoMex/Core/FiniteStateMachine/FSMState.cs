@@ -40,14 +40,9 @@ namespace org.ElvoMex.Core.FiniteStateMachine
             _enter.ForEach(action => action());
         }
 
-        protected virtual void Exit()
-        {
-            _exit.ForEach(action => action());
-        }
-
         internal void DoEnter() => Enter();
 
-        internal void DoExit() => Exit();
+        internal void DoExit() => _exit.ForEach(action => action());
 
         internal void Invoke(string name, object[] args) => _events.Invoke(name, args);
 
