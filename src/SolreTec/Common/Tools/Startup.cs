@@ -84,7 +84,8 @@ namespace SolreTec.Common.Tools
             {
                 Host = GlobalModel.GetString("ServerHost"),
                 Port = GlobalModel.GetInt("ServerTcpPort"),
-                SendTimeoutMs = 5000
+                SendTimeoutMs = 5000,
+                PingTimeLoopMs = 2000
             }, _clientToken)
             {
                 ClientVersion = GlobalModel.GetString("ClientVersion")

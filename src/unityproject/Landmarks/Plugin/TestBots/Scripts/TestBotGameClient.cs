@@ -16,7 +16,7 @@ namespace SolreTec.TestBots
         public ulong DeviceId { get; }
 
         public TestBotGameClient(int accId, ByteString token, FastLogger logger, DynamicModel model)
-            : base(new TcpConfig { Host = TestCfg.Settings.TcpHost, Port = TestCfg.Settings.TcpPort, SendTimeoutMs = 5000 }, token)
+            : base(new TcpConfig { Host = TestCfg.Settings.TcpHost, Port = TestCfg.Settings.TcpPort, SendTimeoutMs = 5000, PingTimeLoopMs = 2000 }, token)
         {
             AccountId = accId;
             TokenHex = KeyGenUtils.ToKeyString(token);
