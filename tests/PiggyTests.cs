@@ -25,6 +25,9 @@ namespace Tests
 {
     public class PiggyTests : IDisposable
     {
+        private static readonly double[] WinningRolls = { 0.0, 0.5, 0.99 };
+        private static readonly double[] LosingRolls = { 0.99, 0.99 };
+
         private readonly GameServer.Server _server = new GameServer.Server();
 
         private class StateProbe : MonoBehaviour, IPiggyPlayerStateSubscriber
@@ -114,6 +117,7 @@ namespace Tests
             Model.EventManager.Bind<MwPiggyBetPlace>("OnP1FlyStarEvent", bet =>
                 shown.Add((Model.GetLong("P1BalanceReal") - bet.Win - bet.BonusWin, Model.GetLong("P1Balance"))));
 
+            _server.QueuePiggyRolls(WinningRolls);
             var bets = HitUntil(b => b.Win > 0 && b.BonusWin == 0);
             Assert.All(shown, s => Assert.Equal(s.Expected, s.Visual));
             var win = bets.Last().Win;
@@ -125,6 +129,7 @@ namespace Tests
             Assert.Equal(win, scores.Last());
             Assert.Contains("+" + GameUtils.FormatValue(win), totals);
 
+            _server.QueuePiggyRolls(LosingRolls);
             var losing = HitUntil(b => b.Win == 0 && b.BonusWin == 0).Last();
             Assert.Equal(0, losing.Win);
             Assert.Equal(_server.Balance(Token), Model.GetLong("P1BalanceReal"));
@@ -215,6 +220,7 @@ namespace Tests
             });
             Load("PiggyProbe");
             Deposit(100000);
+            _server.QueuePiggyRolls(WinningRolls);
             HitUntil(b => b.Win > 0);
             Assert.True(Until(() => probe.States.LastOrDefault() == EPiggyPlayerStateType.Win));
 

@@ -1,5 +1,6 @@
 // Stands in for the Piggy game's server rules: hits paid from the wallet, stars, energy, the wheel's bonus and the jackpots.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using ZalmeNo.Internal.Proto.Stellar;
@@ -29,6 +30,7 @@ namespace GameServer
         }
 
         private readonly Random _random = new Random();
+        private readonly ConcurrentQueue<double> _rolls = new ConcurrentQueue<double>();
         private readonly Dictionary<(string, int), PlaceState> _places = new Dictionary<(string, int), PlaceState>();
         private readonly List<PEventJackpot> _jackpots = new List<PEventJackpot>
         {
@@ -37,6 +39,14 @@ namespace GameServer
             new PEventJackpot { JackpotId = 3, JackpotName = "Grand", Accumulate = 100000, Order = 1 }
         };
         private DateTime _winUntil = DateTime.MinValue;
+
+        public void QueueRolls(IEnumerable<double> rolls)
+        {
+            foreach (var roll in rolls)
+            {
+                _rolls.Enqueue(roll);
+            }
+        }
 
         public void Handle(Account account, SolreTec.Internal.Proto.GalleNo.PWebModuleRequest request, SolreTec.Internal.Proto.GalleNo.PWebModuleResponse response)
         {
@@ -105,13 +115,13 @@ namespace GameServer
                 }
 
                 account.Balance -= bet;
-                betPlace.Win = _random.Next(100) < WinPercent ? bet * WinMultipliers[_random.Next(WinMultipliers.Length)] : 0;
+                betPlace.Win = Next(100) < WinPercent ? bet * WinMultipliers[Next(WinMultipliers.Length)] : 0;
                 account.Balance += betPlace.Win;
                 state.Stars++;
                 if (state.Stars >= StarsForSpin)
                 {
                     state.Stars = 0;
-                    betPlace.BonusMultiplier = (uint)WheelMultipliers[_random.Next(WheelMultipliers.Length)];
+                    betPlace.BonusMultiplier = (uint)WheelMultipliers[Next(WheelMultipliers.Length)];
                     betPlace.BonusWin = bet * betPlace.BonusMultiplier;
                     account.Balance += betPlace.BonusWin;
                     _winUntil = DateTime.UtcNow + WinStateTime;
@@ -122,7 +132,7 @@ namespace GameServer
                     jackpot.Accumulate += bet / 20;
                 }
 
-                if (_random.Next(100) < JackpotPercent)
+                if (Next(100) < JackpotPercent)
                 {
                     var jackpot = _jackpots[0];
                     account.Balance += jackpot.Accumulate;
@@ -135,6 +145,11 @@ namespace GameServer
             state.LastWon = betPlace.Win > 0;
             result.Bets.Add(betPlace);
             return true;
+        }
+
+        private int Next(int max)
+        {
+            return _rolls.TryDequeue(out var roll) ? (int)(roll * max) : _random.Next(max);
         }
 
         private PlaceState Place(Account account, int place)

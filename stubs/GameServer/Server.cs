@@ -45,6 +45,7 @@ namespace GameServer
         private readonly HttpListener _http = new HttpListener();
         private readonly TcpListener _tcp;
         private readonly PlinkoRules _plinko = new PlinkoRules();
+        private readonly PiggyRules _piggy = new PiggyRules();
         private readonly SignIn _signIn = new SignIn();
 
         public RocketRules Rocket { get; }
@@ -65,7 +66,7 @@ namespace GameServer
             Rocket = new RocketRules(PushGame);
             AddRules("rocket", PModule.Rocket, Rocket);
             AddRules("pilot", PModule.PGamesPilot, Rocket);
-            AddRules("piggy", PModule.PGamesPiggy, new PiggyRules());
+            AddRules("piggy", PModule.PGamesPiggy, _piggy);
         }
 
         private void PushGame(Func<string, PResponse> tcp, Func<string, PWebModuleEvent> web)
@@ -116,6 +117,11 @@ namespace GameServer
         public void QueuePlinkoRolls(params double[] rolls)
         {
             _plinko.QueueRolls(rolls);
+        }
+
+        public void QueuePiggyRolls(params double[] rolls)
+        {
+            _piggy.QueueRolls(rolls);
         }
 
         public int SubscriberCount(string token)
