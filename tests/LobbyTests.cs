@@ -172,7 +172,7 @@ namespace Tests
                 ToReady();
                 var phone = "+1555" + System.Random.Shared.Next(1000000, 9999999);
                 var otp = Register(phone, output);
-                Fsm("OnClickKey", otp == "00000" ? "1" : "0");
+                Fsm("OnClickKey", otp[0] == '0' ? "1" : "0");
                 foreach (var digit in otp.Substring(1))
                 {
                     Fsm("OnClickKey", digit.ToString());
