@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using org.ElvoMex.Core;
 using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Internal;
@@ -17,29 +15,15 @@ using Xunit;
 
 namespace Tests
 {
-    public class LobbyTests : IDisposable
+    public class LobbyTests : SceneTest
     {
-        private readonly GameServer.Server _server = new GameServer.Server();
-
-        public LobbyTests()
+        public LobbyTests() : base(dt: 0.1f)
         {
-            Host.Reset();
-            _server.Start();
-            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
-            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
-            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
             DataSaver.Save("", "Token", false);
             DataSaver.Save(false, "LoginDone", false);
             DataSaver.Save(0L, "ReferrerIdLast", false);
             DataSaver.Save(new List<long>(), "ReferrerAllIds", false);
             Settings.GlobalModel.Set("ReferrerId", 0L);
-            Example.Scenes.Scenes.RegisterAll();
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            _server.Dispose();
         }
 
         private static DynamicModelView Model => new DynamicModelView();
@@ -53,26 +37,15 @@ namespace Tests
 
         private static string Token => KeyGenUtils.ToKeyString(GlobalModelFields.Services.TokenService.Token);
 
-        private static bool Until(Func<bool> done, double seconds = 10)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < seconds)
-            {
-                Host.Frame(0.1f);
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
         private static void Fsm(string name, object arg) => Settings.Fsm.Invoke(name, arg);
 
-        private static void Launch()
+        private void Launch()
         {
             SceneManager.LoadScene("Launcher");
             Assert.True(Until(() => State == "WindowAuth"));
         }
 
-        private static void ToReady(string referrer = "1001")
+        private void ToReady(string referrer = "1001")
         {
             Launch();
             Fsm("OnBtn", "Guest");
@@ -194,7 +167,7 @@ namespace Tests
             }
         }
 
-        private static string Register(string phone, StringWriter output)
+        private string Register(string phone, StringWriter output)
         {
             Fsm("OnBtn", "SettingsButton");
             Fsm("OnBtn", "Login");
@@ -208,7 +181,7 @@ namespace Tests
             return Regex.Matches(output.ToString(), $@"OTP for \{phone}: (\d{{5}})").Last().Groups[1].Value;
         }
 
-        private static void Enter(string otp)
+        private void Enter(string otp)
         {
             for (var i = 0; i < 5; i++)
             {

@@ -21,17 +21,7 @@ namespace Tests
 {
     public class NetTests
     {
-        private static void Pump(Action<float> update, Func<bool> done)
-        {
-            var until = DateTime.UtcNow.AddSeconds(10);
-            while (!done() && DateTime.UtcNow < until)
-            {
-                update(0.02f);
-                Thread.Sleep(10);
-            }
-
-            Assert.True(done());
-        }
+        private static void Pump(Action<float> update, Func<bool> done) => Assert.True(SceneTest.Frames(update, done, 10));
 
         [Fact]
         public void MiddlewareConverterMapsRequestAndResponse()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Example.Scenes;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
@@ -23,12 +22,10 @@ using Xunit;
 
 namespace Tests
 {
-    public class PiggyTests : IDisposable
+    public class PiggyTests : SceneTest
     {
         private static readonly double[] WinningRolls = { 0.0, 0.5, 0.99 };
         private static readonly double[] LosingRolls = { 0.99, 0.99 };
-
-        private readonly GameServer.Server _server = new GameServer.Server();
 
         private class StateProbe : MonoBehaviour, IPiggyPlayerStateSubscriber
         {
@@ -37,20 +34,8 @@ namespace Tests
             public void SetState(EPiggyPlayerStateType state) => States.Add(state);
         }
 
-        public PiggyTests()
+        public PiggyTests() : base(0.05f, 20, gameTime: true)
         {
-            Host.Reset();
-            _server.Start();
-            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
-            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
-            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
-            Scenes.RegisterAll();
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            _server.Dispose();
         }
 
         private static DynamicModel Model => Settings.Model;
@@ -63,17 +48,6 @@ namespace Tests
         {
             SceneManager.LoadScene(scene);
             Host.Frame(0.02f);
-        }
-
-        private static bool Until(Func<bool> done, float seconds = 20f)
-        {
-            for (var time = 0f; time < seconds && !done(); time += 0.05f)
-            {
-                Host.Frame(0.05f);
-                Thread.Sleep(10);
-            }
-
-            return done();
         }
 
         private static void Hit()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
 using org.ElvoMex.Tools;
@@ -17,29 +16,16 @@ using Xunit;
 
 namespace Tests
 {
-    public class PlinkoTests : IDisposable
+    public class PlinkoTests : SceneTest
     {
-        private readonly GameServer.Server _server = new GameServer.Server();
         private readonly List<GridNail> _ends = new List<GridNail>();
         private readonly List<PlinkoBall> _dropped = new List<PlinkoBall>();
 
-        public PlinkoTests()
+        public PlinkoTests() : base(0.05f, 20, sleep: 1)
         {
-            Host.Reset();
-            _server.Start();
-            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
-            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
-            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
-            Example.Scenes.Scenes.RegisterAll();
             SceneManager.LoadScene("Plinko");
             Settings.Model.EventManager.Bind<List<PlinkoBall>>("OnDroppedBallsListChanged", BallsChanged);
-            Run(() => Gate("Gate0").DisplayKF > 0);
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            _server.Dispose();
+            WaitFor(() => Gate("Gate0").DisplayKF > 0);
         }
 
         private static DynamicModel Model => Settings.Model;
@@ -58,17 +44,6 @@ namespace Tests
                 _dropped.Remove(ball);
             }
             _dropped.AddRange(balls.Except(_dropped));
-        }
-
-        private void Run(Func<bool> done)
-        {
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < until);
-                Host.Frame(0.05f);
-                Thread.Sleep(1);
-            }
         }
 
         private void Drop(long deposit, params double[] rolls)
@@ -99,7 +74,7 @@ namespace Tests
         public void WinningDropFollowsAPathToTheGateOfItsMultiplierAndAddsWinAmount()
         {
             Drop(1000, 0.99);
-            Run(() => _ends.Count == 1);
+            WaitFor(() => _ends.Count == 1);
 
             Assert.Same(Gate("Gate5").RelatedNail, _ends[0]);
             Assert.Equal(500ul, Model.Get<ulong>("WinAmount"));
@@ -112,14 +87,14 @@ namespace Tests
         public void LosingDropIsSentOutAtTheSide()
         {
             Drop(1000, 0.1);
-            Run(() => _ends.Count == 1);
+            WaitFor(() => _ends.Count == 1);
 
             var end = _ends[0];
             Assert.True(end.Position.y >= 2);
             Assert.Contains(PathfinderItem.Types.Out, new[] { end.Near[PathfinderItem.Directions.BottomLeft].Type, end.Near[PathfinderItem.Directions.BottomRight].Type });
             Assert.Equal(PlayerUIStates.Lose, Model.Get("PlayerUIState", PlayerUIStates.None));
             var ball = GameObject.Find("Balls").GetComponentsInChildren<PlinkoBall>().Single();
-            Run(() => !ball.gameObject.activeSelf);
+            WaitFor(() => !ball.gameObject.activeSelf);
             Assert.True(ball.transform.position.y < end.transform.position.y);
             Assert.Equal(0ul, Model.Get<ulong>("WinAmount"));
             Assert.Equal(900, Model.GetLong("Balance"));
@@ -154,7 +129,7 @@ namespace Tests
         public void BonusFreeDropsArePlayedAndThenStopped()
         {
             Drop(100, 0.32, 0.99, 0.0, 0.5);
-            Run(() => Model.GetBool("IsFreeGameMode"));
+            WaitFor(() => Model.GetBool("IsFreeGameMode"));
 
             Assert.Contains(_ends[0], new[] { Gate("BonusGateLeft").RelatedNail, Gate("BonusGateRight").RelatedNail });
             Assert.Equal(1550, Model.GetLong("Balance"));
@@ -162,7 +137,7 @@ namespace Tests
             Assert.Equal(new[] { "GateTop x10", "GateTop x3", "GateTop x0.5", "GateTop x5" }, new[] { 0, 1, 3, 5 }.Select(i => Shown("Gate" + i)));
             Assert.False(GameObject.Find("DropButton").GetComponent<Button>().interactable);
 
-            Run(() => !Model.GetBool("IsFreeGameMode"));
+            WaitFor(() => !Model.GetBool("IsFreeGameMode"));
             Assert.Equal(new[] { "Gate0", "Gate3", "Gate5" }.Select(g => Gate(g).RelatedNail.name), _ends.Skip(1).Select(nail => nail.name).Order());
             Assert.Equal("Play", Settings.Fsm.CurrentStateName);
             Assert.Equal("GateRare x3", Shown("Gate1"));
@@ -173,7 +148,7 @@ namespace Tests
         public void DropIsRefusedWithoutBalance()
         {
             Drop(0, 0.99);
-            Run(() => Text("Message") != "");
+            WaitFor(() => Text("Message") != "");
 
             Assert.Equal("not enough balance", Text("Message"));
             Assert.Empty(GameObject.Find("Balls").GetComponentsInChildren<PlinkoBall>());

@@ -1,5 +1,3 @@
-using System;
-using System.Threading;
 using org.ElvoMex.Core;
 using org.ElvoMex.Internal;
 using org.ElvoMex.Tools;
@@ -11,69 +9,43 @@ using Xunit;
 
 namespace Tests
 {
-    public sealed class RocketTests : IDisposable
+    public sealed class RocketTests : SceneTest
     {
-        private readonly GameServer.Server _server = new GameServer.Server(0, 0);
-
         public RocketTests()
         {
-            Host.Reset();
-            _server.Start();
             _server.Rocket.BetSeconds = 1;
             _server.Rocket.PauseSeconds = 0.5;
             _server.Rocket.Growth = 1;
-            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
-            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
-            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
-            Example.Scenes.Scenes.RegisterAll();
             SceneManager.LoadScene("Mobile_Rocket");
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            _server.Dispose();
         }
 
         private static string TokenHex => KeyGenUtils.ToKeyString(GlobalModelFields.Services.TokenService.Token);
         private string PlayerState => Settings.Model.Get<org.ElvoMex.Core.FiniteStateMachine.FSM>("P1PlayerFsm")?.CurrentStateName;
         private static string MainState => Settings.Fsm?.CurrentStateName;
 
-        private void Until(Func<bool> done, double seconds = 10)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && DateTime.UtcNow < until)
-            {
-                Host.Frame(0.02f);
-                Thread.Sleep(10);
-            }
-
-            Assert.True(done());
-        }
-
         private void Click(string name)
         {
-            Until(() => GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
+            WaitFor(() => GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
             Host.Click(GameObject.Find(name));
         }
 
         private void BetAndWaitPlay()
         {
             _server.Deposit(TokenHex, 1000);
-            Until(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Ready" && PlayerState == "Ready");
+            WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Ready" && PlayerState == "Ready");
             Click("MainButton");
-            Until(() => PlayerState == "Play");
+            WaitFor(() => PlayerState == "Play");
             Assert.Equal(990, Settings.Model.GetLong("P1BalanceReal"));
         }
 
         [Fact]
         public void MainFsmFollowsTheRounds()
         {
-            Until(() => MainState == "Ready");
-            Until(() => MainState == "Play" || MainState == "PlayTurbo");
-            Until(() => MainState == "Lose");
+            WaitFor(() => MainState == "Ready");
+            WaitFor(() => MainState == "Play" || MainState == "PlayTurbo");
+            WaitFor(() => MainState == "Lose");
             Assert.StartsWith("Crashed at x", Settings.Model.GetString("KfText"));
-            Until(() => MainState == "Ready");
+            WaitFor(() => MainState == "Ready");
         }
 
         [Theory]
@@ -86,7 +58,7 @@ namespace Tests
             _server.Rocket.MinCrashKf = 1000;
             BetAndWaitPlay();
             Click("MainButton");
-            Until(() => PlayerState == "Ready");
+            WaitFor(() => PlayerState == "Ready");
             var bet = Settings.Model.Get<MwBet>("P1PilotBet");
             Assert.True(bet.TakeKf >= 100);
             Assert.Equal(10 * bet.TakeKf / 100, bet.Win);
@@ -98,8 +70,8 @@ namespace Tests
         {
             _server.Rocket.MaxCrashKf = 150;
             BetAndWaitPlay();
-            Until(() => MainState == "Lose");
-            Until(() => PlayerState == "Ready");
+            WaitFor(() => MainState == "Lose");
+            WaitFor(() => PlayerState == "Ready");
             Assert.Equal(0, Settings.Model.Get<MwBet>("P1PilotBet").Win);
             Assert.Equal(990, Settings.Model.GetLong("P1BalanceReal"));
         }
@@ -109,10 +81,10 @@ namespace Tests
         {
             _server.Rocket.MinCrashKf = 1000;
             _server.Deposit(TokenHex, 1000);
-            Until(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Play");
+            WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Play");
             Click("MainButton");
             Assert.Equal("WaitNextRound", PlayerState);
-            Until(() => Settings.Model.GetLong("P1Balance") == 990);
+            WaitFor(() => Settings.Model.GetLong("P1Balance") == 990);
             Click("MainButton");
             Assert.Equal("Ready", PlayerState);
             Assert.Equal(1000, Settings.Model.GetLong("P1Balance"));
@@ -121,7 +93,7 @@ namespace Tests
         [Fact]
         public void BetChangesUpAndDown()
         {
-            Until(() => PlayerState == "Ready");
+            WaitFor(() => PlayerState == "Ready");
             Settings.Fsm.Invoke("OnBtn", "BetUp");
             Assert.Equal(20, Settings.Model.GetLong("P1Bet"));
             Assert.Equal("Bet 0.20", GameObject.Find("BetText").GetComponent<TMPro.TMP_Text>().text);
@@ -132,7 +104,7 @@ namespace Tests
         [Fact]
         public void BetWithoutBalanceStaysInReady()
         {
-            Until(() => MainState == "Ready" && PlayerState == "Ready");
+            WaitFor(() => MainState == "Ready" && PlayerState == "Ready");
             Assert.False(Host.Click(GameObject.Find("MainButton")));
             Settings.Fsm.Invoke("OnBtn", "MainButton");
             Assert.Equal("Ready", PlayerState);
@@ -142,19 +114,19 @@ namespace Tests
         [Fact]
         public void GameBlocksAndResumesAtTheNextBetWindow()
         {
-            Until(() => MainState == "Ready");
+            WaitFor(() => MainState == "Ready");
             _server.Rocket.Maintenance = true;
-            Until(() => MainState == "GameBlocked");
+            WaitFor(() => MainState == "GameBlocked");
             Assert.True(Settings.Model.GetBool("GameBlockedWindow"));
             _server.Rocket.Maintenance = false;
-            Until(() => MainState == "Ready");
+            WaitFor(() => MainState == "Ready");
             Assert.False(Settings.Model.GetBool("GameBlockedWindow"));
         }
 
         [Fact]
         public void JackpotsReachTheViews()
         {
-            Until(() => GameObject.Find("EmptySpace") == null);
+            WaitFor(() => GameObject.Find("EmptySpace") == null);
             Assert.NotNull(GameObject.Find("JpSmallBar"));
             Assert.Equal("Major", GameObject.Find("Jackpot2").transform.GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text);
             Assert.Equal("Min bet 1.00", GameObject.Find("Jackpot2").transform.GetChild(0).GetChild(2).GetComponent<TMPro.TMP_Text>().text);

@@ -2,39 +2,30 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
-    public sealed class TestBotsTests : IDisposable
+    public sealed class TestBotsTests : SceneTest
     {
         private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotWeb", "BotLogFile" };
-        private readonly GameServer.Server _server = new GameServer.Server(0, 0);
         private readonly string _log = Path.GetTempFileName();
 
-        public TestBotsTests()
+        public TestBotsTests() : base(timeout: 20)
         {
-            Host.Reset();
-            _server.Start();
             _server.Rocket.BetSeconds = 1;
             _server.Rocket.PauseSeconds = 0.5;
             _server.Rocket.Growth = 1;
             _server.Rocket.MaxCrashKf = 300;
-            Environment.SetEnvironmentVariable("ServerHost", _server.Host);
-            Environment.SetEnvironmentVariable("ServerPort", _server.Port.ToString());
-            Environment.SetEnvironmentVariable("ServerTcpPort", _server.TcpPort.ToString());
             Environment.SetEnvironmentVariable("BotDevices", "1");
             Environment.SetEnvironmentVariable("BotLogFile", _log);
-            Example.Scenes.Scenes.RegisterAll();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Host.Reset();
-            _server.Dispose();
+            base.Dispose();
             foreach (var name in Variables)
             {
                 Environment.SetEnvironmentVariable(name, null);
@@ -48,28 +39,16 @@ namespace Tests
             return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries);
         }
 
-        private void Until(Func<bool> done)
-        {
-            var until = DateTime.UtcNow.AddSeconds(20);
-            while (!done() && DateTime.UtcNow < until)
-            {
-                Host.Frame(0.02f);
-                Thread.Sleep(10);
-            }
-
-            Assert.True(done());
-        }
-
         private void PlayRounds(bool web, long deposit)
         {
             Environment.SetEnvironmentVariable("BotWeb", web.ToString());
             SceneManager.LoadScene("TestBots");
-            Until(() => Lines().Any(l => l.Contains(" Round=1 ")));
+            WaitFor(() => Lines().Any(l => l.Contains(" Round=1 ")));
             if (deposit > 0)
             {
                 _server.Deposit(Regex.Match(Lines()[0], "token=(\\w+)").Groups[1].Value, deposit);
             }
-            Until(() => Lines().Count(l => l.Contains(" Round=1 ")) >= 4);
+            WaitFor(() => Lines().Count(l => l.Contains(" Round=1 ")) >= 4);
         }
 
         [Theory]
@@ -78,7 +57,7 @@ namespace Tests
         public void DevicePlaysRoundsAfterADeposit(bool web)
         {
             PlayRounds(web, 1000);
-            Until(() => Lines().Any(l => l.Contains(" Win=") || l.Contains(" Lose=")));
+            WaitFor(() => Lines().Any(l => l.Contains(" Win=") || l.Contains(" Lose=")));
             Assert.Contains(Lines(), l => l.Contains("account=1") && l.Contains("place=1 Bet=10 [Balance="));
         }
 
