@@ -80,11 +80,14 @@ namespace Tests
             ToReady();
             var pin = Model["PinCode"];
             Assert.Matches(@"^\d{6}$", pin);
-            Fsm("OnBtn", "ResetPin");
-            Assert.Equal("False", Model["BtnResetPinEnable"]);
+            var reset = GameObject.Find("ResetPin");
+            var button = reset.GetComponent<Button>();
+            Assert.True(Host.Click(reset));
             Assert.True(Until(() => Model["PinCode"] != pin));
-            Assert.False(Until(() => Model["BtnResetPinEnable"] == "True", 4));
-            Assert.True(Until(() => Model["BtnResetPinEnable"] == "True", 3));
+            Assert.False(Host.Click(reset));
+            Assert.False(Until(() => button.interactable, 4));
+            Assert.True(Until(() => button.interactable, 3));
+            Assert.True(Host.Click(reset));
         }
 
         [Theory]
@@ -202,6 +205,7 @@ namespace Tests
             _server.Lobby.Deposit(Token, 2002, 300);
             Assert.True(Until(() => State == "BalanceChangedMessage"));
             Assert.Equal(2002, GlobalModelFields.ReferrerId);
+            Assert.Equal("Referrer 2002, balance 3.00", Model["BalanceChangedText"]);
             Fsm("OnBtn", "Ok");
             Assert.True(Until(() => State == "Ready" && Model["AllBalancesBtnVisible"] == "True"));
             Fsm("OnBtn", "AllBalances");

@@ -1,3 +1,4 @@
+using org.ElvoMex.Tools;
 using SolreTec.Common.Tools;
 using SolreTec.RocketGameMobile;
 using SolreTec.RocketGameMobile._SRC;
@@ -31,6 +32,13 @@ namespace Example.Scenes
             Host.Set(pinHide, "_playBtn", pinButton.AddComponent<Button>());
             Host.Set(pinHide, "_pinGo", Child(pinButton, "Pin"));
             Host.Set(pinHide, "_hideGo", Child(pinButton, "PinHidden"));
+
+            foreach (var name in new[] { "ResetPin", "AllBalances" })
+            {
+                var button = Child(canvas, name);
+                button.AddComponent<Button>();
+                Host.Set(button.AddComponent<ModelButton>(), "_name", name);
+            }
 
             var balances = Child(canvas, "BalanceList");
             var balanceItem = Child(balances, "BalanceItem");

@@ -21,7 +21,7 @@ namespace GameServer
         private long _depositReferrer;
         private long _depositAmount;
 
-        public Version MinClientVersion { get; set; } = new Version(1, 0);
+        public Version MinClientVersion { get; set; } = Version.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MIN_VERSION"), out var version) ? version : new Version(1, 0);
 
         internal LobbyRules(Server server)
         {

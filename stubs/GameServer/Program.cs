@@ -11,10 +11,6 @@ namespace GameServer
             var port = ReadPort(args, 0, "GAME_SERVER_PORT");
             var tcpPort = ReadPort(args, 1, "GAME_SERVER_TCP_PORT");
             using var server = new Server(port, tcpPort);
-            if (Version.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MIN_VERSION"), out var minVersion))
-            {
-                server.Lobby.MinClientVersion = minVersion;
-            }
             server.Start();
             Console.WriteLine($"Game server stand-in: http {server.BaseUrl} tcp {server.TcpPort}");
             var stop = new ManualResetEventSlim();

@@ -59,7 +59,7 @@ namespace GameServer
         {
             Port = port != 0 ? port : FreePort();
             _http.Prefixes.Add(BaseUrl + "/");
-            _tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            _tcp = new TcpListener(IPAddress.Loopback, tcpPort != 0 ? tcpPort : Port + 1);
             AddRules("plinko", PModule.Plinko, _plinko);
             Lobby = new LobbyRules(this);
             AddRules("lobby", PModule.PGamesUnknownOrAll, Lobby);
@@ -151,11 +151,26 @@ namespace GameServer
 
         private static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            while (true)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                var next = new TcpListener(IPAddress.Loopback, port + 1);
+                try
+                {
+                    next.Start();
+                    next.Stop();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            }
         }
 
         private async Task AcceptHttp()

@@ -1,4 +1,7 @@
+using System.Linq;
+using org.ElvoMex.Core;
 using org.ElvoMex.Core.Translation;
+using ZalmeNo.Internal.Proto.Stellar;
 
 namespace SolreTec.RocketGameMobile.Lobby
 {
@@ -27,7 +30,9 @@ namespace SolreTec.RocketGameMobile.Lobby
 
         private void UpdateText()
         {
-            Model.Set("BalanceChangedText", Text.Get("app.rocket_mobile.lobby.balance_changed", ReferrerUtils.ReferrerId, Model.GetString("SelectedBalanceText")));
+            var balance = Model.GetList<PBalance>("AllBalances")?.FirstOrDefault(b => (long)b.Referrer == ReferrerUtils.ReferrerId);
+            Model.Set("BalanceChangedText", Text.Get("app.rocket_mobile.lobby.balance_changed", ReferrerUtils.ReferrerId,
+                GameUtils.FormatValue(balance?.Value ?? 0, balance?.ValueFormat, balance?.Currency)));
         }
 
         private void OnBtn(string btn)
