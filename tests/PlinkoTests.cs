@@ -142,6 +142,7 @@ namespace Tests
             Assert.Equal("Play", Settings.Fsm.CurrentStateName);
             Assert.Equal("GateRare x3", Shown("Gate1"));
             Assert.True(GameObject.Find("DropButton").GetComponent<Button>().interactable);
+            WaitFor(() => GameObject.Find("Balls").GetComponentsInChildren<PlinkoBall>().Length == 0 && Model.Get("PlayerUIState", PlayerUIStates.Win) == PlayerUIStates.None);
         }
 
         [Fact]

@@ -59,6 +59,7 @@ namespace SolreTec.Plinko.Views.Balls
             }
             else
             {
+                frozen = false;
                 if (gameObject.activeInHierarchy)
                 {
                     _animator.SetBool("Frozen", false);
