@@ -146,6 +146,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoQuickBonusesPlayBothBonusesFreeDrops()
+        {
+            Drop(200, 0.32, 0.99, 0.0, 0.5, 0.32, 0.99, 0.0, 0.5);
+            Assert.True(Host.Click(GameObject.Find("DropButton")));
+            WaitFor(() => _ends.Count == 8, 60);
+
+            WaitFor(() => !Model.GetBool("IsFreeGameMode"));
+            Assert.Equal(6, _ends.Count(nail => new[] { "Gate0", "Gate3", "Gate5" }.Any(g => Gate(g).RelatedNail == nail)));
+        }
+
+        [Fact]
         public void DropIsRefusedWithoutBalance()
         {
             Drop(0, 0.99);

@@ -28,7 +28,7 @@ namespace SolreTec.Plinko
 
         private IGameClientMainRequester _client;
         private IDisposable _request;
-        private DropData _bonus;
+        private readonly List<DropData> _bonuses = new List<DropData>();
 
         public MiddlewareConverter Converter { get; } = new MiddlewareConverter();
 
@@ -114,8 +114,8 @@ namespace SolreTec.Plinko
                     State = DropData.BallTypes.Win
                 }));
                 data.BonusInfo = new BonusData { FreeDrops = freeDrops.Count, WinAmount = (ulong)res.FreeDrops.Sum(free => free.Win) };
-                Model.Set("FreeGamesQueue", freeDrops);
-                _bonus = data;
+                Model.Set("FreeGamesQueue", new Queue<DropData>(Model.Get("FreeGamesQueue", new Queue<DropData>()).Concat(freeDrops)));
+                _bonuses.Add(data);
             }
 
             Model.Set("PlinkoBallDropData", data);
@@ -124,14 +124,12 @@ namespace SolreTec.Plinko
 
         private void BallsChanged(List<PlinkoBall> balls)
         {
-            if (_bonus == null || balls.Any(ball => ball.DropData == _bonus))
+            foreach (var bonus in _bonuses.Where(bonus => balls.All(ball => ball.DropData != bonus)).ToList())
             {
-                return;
+                Model.Set("FreeGamesDisplay", Model.GetInt("FreeGamesDisplay") + bonus.BonusInfo.FreeDrops);
+                _bonuses.Remove(bonus);
+                Settings.Fsm.Change("FreeGames");
             }
-
-            Model.Set("FreeGamesDisplay", _bonus.BonusInfo.FreeDrops);
-            _bonus = null;
-            Settings.Fsm.Change("FreeGames");
         }
 
         private void DestroyThis()
