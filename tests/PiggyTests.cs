@@ -193,6 +193,8 @@ namespace Tests
                 probe.transform.SetParent(GameObject.Find("Player1").transform, false);
             });
             Load("PiggyProbe");
+            var mini = GameObject.Find("Jackpots").transform.GetChild(1);
+            Assert.False(mini.Find("Win").gameObject.activeSelf);
             Deposit(100000);
             _server.QueuePiggyRolls(WinningRolls);
             HitUntil(b => b.Win > 0);
@@ -202,7 +204,6 @@ namespace Tests
             Host.Frame(0.02f);
             Assert.Equal(EPiggyPlayerStateType.Jp, probe.States.Last());
             Assert.True(GameObject.Find("JackpotText").activeInHierarchy);
-            var mini = GameObject.Find("Jackpots").transform.GetChild(1);
             Assert.True(Until(() => mini.Find("Count").GetComponent<TMP_Text>().text == "77.77", 0.5f));
             Assert.True(mini.Find("Win").gameObject.activeSelf);
 
@@ -210,6 +211,7 @@ namespace Tests
             Assert.True(Until(() => probe.States.Count > shown));
             var status = Model.Get<EPiggyPlayerStateType>("P1Status");
             Assert.Equal(status == EPiggyPlayerStateType.Win ? EPiggyPlayerStateType.WinInfo : status, probe.States.Last());
+            Assert.True(Until(() => !mini.Find("Win").gameObject.activeSelf));
         }
 
         [Fact]

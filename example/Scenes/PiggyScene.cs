@@ -206,6 +206,8 @@ namespace Example.Scenes
             for (var i = 0; i < panels.Length; i++)
             {
                 var panelGo = Child(go, $"Jackpot{i}");
+                var win = Child(panelGo, "Win");
+                win.SetActive(false);
                 panels[i] = panelGo.AddComponent<JackpotPanelView>();
                 Host.Set(panels[i], "_jackpotName", names[i]);
                 Host.Set(panels[i], "_jackpotNameImage", Child(panelGo, $"NameImage{names[i]}"));
@@ -215,7 +217,7 @@ namespace Example.Scenes
                 Host.Set(panels[i], "_states", new System.Collections.Generic.List<JackpotPanelView.JackpotItemState>
                 {
                     new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Ready, StateObjects = new[] { Child(panelGo, "Ready") }, Anims = new AxAnim[0] },
-                    new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Win, StateObjects = new[] { Child(panelGo, "Win") }, Anims = new[] { panelGo.AddComponent<AxAnim>() } }
+                    new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Win, StateObjects = new[] { win }, Anims = new[] { panelGo.AddComponent<AxAnim>() } }
                 });
             }
 
