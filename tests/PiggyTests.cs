@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Example.Scenes;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
 using org.ElvoMex.Tools;
@@ -27,13 +26,6 @@ namespace Tests
         private static readonly double[] WinningRolls = { 0.0, 0.5, 0.99 };
         private static readonly double[] LosingRolls = { 0.99, 0.99 };
 
-        private class StateProbe : MonoBehaviour, IPiggyPlayerStateSubscriber
-        {
-            public readonly List<EPiggyPlayerStateType> States = new List<EPiggyPlayerStateType>();
-
-            public void SetState(EPiggyPlayerStateType state) => States.Add(state);
-        }
-
         public PiggyTests() : base(0.05f, 20, gameTime: true)
         {
         }
@@ -44,9 +36,9 @@ namespace Tests
 
         private static string TextOf(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
 
-        private static void Load(string scene = "Piggy")
+        private static void Load()
         {
-            SceneManager.LoadScene(scene);
+            SceneManager.LoadScene("Piggy");
             Host.Frame(0.02f);
         }
 
@@ -185,32 +177,29 @@ namespace Tests
         [Fact]
         public void JackpotWinShowsOnHammerAndPanelWhilePlayerStatusIsCached()
         {
-            StateProbe probe = null;
-            Host.RegisterScene("PiggyProbe", () =>
-            {
-                PiggyScene.Build();
-                probe = new GameObject("Probe").AddComponent<StateProbe>();
-                probe.transform.SetParent(GameObject.Find("Player1").transform, false);
-            });
-            Load("PiggyProbe");
+            Load();
+            var states = GameObject.Find("Player1").transform.Find("State");
+            string State() => states.Cast<Transform>().Single(s => s.gameObject.activeSelf).name;
             var mini = GameObject.Find("Jackpots").transform.GetChild(1);
             Assert.False(mini.Find("Win").gameObject.activeSelf);
             Deposit(100000);
+            _server.QueuePiggyRolls(LosingRolls);
+            HitUntil(b => b.Win == 0);
+            Assert.True(Until(() => State() == "Play"));
             _server.QueuePiggyRolls(WinningRolls);
             HitUntil(b => b.Win > 0);
-            Assert.True(Until(() => probe.States.LastOrDefault() == EPiggyPlayerStateType.Win));
+            Assert.True(Until(() => State() == "Win"));
 
             Model.EventManager.Invoke("OnGameEvent", new MwGameEvent { Type = EGameEventType.Jackpot, Place = 1, AdditionalId = 1, Amount = 7777 });
             Host.Frame(0.02f);
-            Assert.Equal(EPiggyPlayerStateType.Jp, probe.States.Last());
+            Assert.Equal("Jp", State());
             Assert.True(GameObject.Find("JackpotText").activeInHierarchy);
             Assert.True(Until(() => mini.Find("Count").GetComponent<TMP_Text>().text == "77.77", 0.5f));
             Assert.True(mini.Find("Win").gameObject.activeSelf);
 
-            var shown = probe.States.Count;
-            Assert.True(Until(() => probe.States.Count > shown));
+            Assert.True(Until(() => State() != "Jp"));
             var status = Model.Get<EPiggyPlayerStateType>("P1Status");
-            Assert.Equal(status == EPiggyPlayerStateType.Win ? EPiggyPlayerStateType.WinInfo : status, probe.States.Last());
+            Assert.Equal((status == EPiggyPlayerStateType.Win ? EPiggyPlayerStateType.WinInfo : status).ToString(), State());
             Assert.True(Until(() => !mini.Find("Win").gameObject.activeSelf));
         }
 

@@ -3,6 +3,7 @@ using Coffee.UIExtensions;
 using SolreTec.Common.GameComponents.Skin;
 using SolreTec.Common.Tools;
 using SolreTec.Piggy;
+using SolreTec.Piggy.Base;
 using SolreTec.Piggy.Colors;
 using SolreTec.Piggy.Tools;
 using SolreTec.Piggy.Tools.Anims;
@@ -127,6 +128,13 @@ namespace Example.Scenes
             Host.Set(score, "_materialSkinned", skin);
             scorePrefab.SetActive(false);
             Host.Set(incomeView, "_addGotScoreTextPrefab", score);
+
+            var state = Child(go, "State");
+            state.AddComponent<PiggyPlayerStateView>();
+            foreach (var name in System.Enum.GetNames(typeof(EPiggyPlayerStateType)))
+            {
+                Child(state, name).SetActive(name == "None");
+            }
             return balance;
         }
 
