@@ -142,6 +142,18 @@ namespace Tests
             Assert.Equal("Play", Settings.Fsm.CurrentStateName);
             Assert.Equal("GateRare x3", Shown("Gate1"));
             Assert.True(GameObject.Find("DropButton").GetComponent<Button>().interactable);
+            WaitFor(() => GameObject.Find("Balls").GetComponentsInChildren<PlinkoBall>().Length == 0 && Model.Get("PlayerUIState", PlayerUIStates.Win) == PlayerUIStates.None);
+        }
+
+        [Fact]
+        public void TwoQuickBonusesPlayBothBonusesFreeDrops()
+        {
+            Drop(200, 0.32, 0.99, 0.0, 0.5, 0.32, 0.99, 0.0, 0.5);
+            Assert.True(Host.Click(GameObject.Find("DropButton")));
+            WaitFor(() => _ends.Count == 8, 60);
+
+            WaitFor(() => !Model.GetBool("IsFreeGameMode"));
+            Assert.Equal(6, _ends.Count(nail => new[] { "Gate0", "Gate3", "Gate5" }.Any(g => Gate(g).RelatedNail == nail)));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using Coffee.UIExtensions;
 using SolreTec.Common.GameComponents.Skin;
 using SolreTec.Common.Tools;
 using SolreTec.Piggy;
+using SolreTec.Piggy.Base;
 using SolreTec.Piggy.Colors;
 using SolreTec.Piggy.Tools;
 using SolreTec.Piggy.Tools.Anims;
@@ -127,6 +128,13 @@ namespace Example.Scenes
             Host.Set(score, "_materialSkinned", skin);
             scorePrefab.SetActive(false);
             Host.Set(incomeView, "_addGotScoreTextPrefab", score);
+
+            var state = Child(go, "State");
+            state.AddComponent<PiggyPlayerStateView>();
+            foreach (var name in System.Enum.GetNames(typeof(EPiggyPlayerStateType)))
+            {
+                Child(state, name).SetActive(name == "None");
+            }
             return balance;
         }
 
@@ -206,6 +214,8 @@ namespace Example.Scenes
             for (var i = 0; i < panels.Length; i++)
             {
                 var panelGo = Child(go, $"Jackpot{i}");
+                var win = Child(panelGo, "Win");
+                win.SetActive(false);
                 panels[i] = panelGo.AddComponent<JackpotPanelView>();
                 Host.Set(panels[i], "_jackpotName", names[i]);
                 Host.Set(panels[i], "_jackpotNameImage", Child(panelGo, $"NameImage{names[i]}"));
@@ -215,7 +225,7 @@ namespace Example.Scenes
                 Host.Set(panels[i], "_states", new System.Collections.Generic.List<JackpotPanelView.JackpotItemState>
                 {
                     new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Ready, StateObjects = new[] { Child(panelGo, "Ready") }, Anims = new AxAnim[0] },
-                    new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Win, StateObjects = new[] { Child(panelGo, "Win") }, Anims = new[] { panelGo.AddComponent<AxAnim>() } }
+                    new JackpotPanelView.JackpotItemState { Type = EJackpotItemState.Win, StateObjects = new[] { win }, Anims = new[] { panelGo.AddComponent<AxAnim>() } }
                 });
             }
 
