@@ -41,10 +41,11 @@ namespace Tests
         [Fact]
         public void MainFsmFollowsTheRounds()
         {
+            _server.Rocket.MinCrashKf = _server.Rocket.MaxCrashKf = 150;
             WaitFor(() => MainState == "Ready");
             WaitFor(() => MainState == "Play" || MainState == "PlayTurbo");
             WaitFor(() => MainState == "Lose");
-            Assert.StartsWith("Crashed at x", Settings.Model.GetString("KfText"));
+            Assert.Equal("Crashed at x1.50", Settings.Model.GetString("KfText"));
             WaitFor(() => MainState == "Ready");
         }
 

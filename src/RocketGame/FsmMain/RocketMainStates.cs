@@ -29,14 +29,14 @@ namespace RocketGame
 
         protected override void OnStateTick(MwGameState state)
         {
+            var kf = ((MwRocketState)state).Kf;
+            Model.Set("KfText", Text.Get("app.rocket.kf", (kf / 100m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)));
             if (state.Status == PEventGameState.None)
             {
                 Parent.Change("Lose");
                 return;
             }
 
-            var kf = ((MwRocketState)state).Kf;
-            Model.Set("KfText", Text.Get("app.rocket.kf", (kf / 100m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)));
             if (kf >= TurboKf && StateName == "Play")
             {
                 Parent.Change("PlayTurbo");
