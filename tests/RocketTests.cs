@@ -64,6 +64,9 @@ namespace Tests
             Assert.True(bet.TakeKf >= 100);
             Assert.Equal(10 * bet.TakeKf / 100, bet.Win);
             Assert.Equal(990 + bet.Win, Settings.Model.GetLong("P1BalanceReal"));
+            Click("MainButton");
+            Assert.Equal("WaitNextRound", PlayerState);
+            WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 980 + bet.Win);
         }
 
         [Fact]

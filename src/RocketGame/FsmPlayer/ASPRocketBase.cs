@@ -49,7 +49,7 @@ namespace RocketGame.FsmPlayer
         protected bool TryFindPlayerBet(out MwBet bet)
         {
             var state = Rocket.State;
-            bet = state.Bets.FirstOrDefault(b => b.Place == PlayerIndex && b.Round == state.Round);
+            bet = state.Bets.FirstOrDefault(b => b.Place == PlayerIndex && b.Round == state.Round && b.Win == 0);
             return bet != null;
         }
 

@@ -186,7 +186,8 @@ namespace RocketGame.FsmPlayer
                 return;
             }
 
-            if (!TryFindPlayerBet(out var bet))
+            var bet = Rocket.State.Bets.Find(b => b.Place == PlayerIndex && b.Round == Rocket.State.Round);
+            if (bet == null)
             {
                 if (Rocket.State.Status == PEventGameState.Bet)
                 {
