@@ -122,6 +122,7 @@ namespace Tests
             _server.Rocket.Maintenance = true;
             WaitFor(() => MainState == "GameBlocked");
             Assert.True(Settings.Model.GetBool("GameBlockedWindow"));
+            Assert.Equal("The game is under maintenance", Settings.GlobalModel.GetString("GameBlockedMessage"));
             _server.Rocket.Maintenance = false;
             WaitFor(() => MainState == "Ready");
             Assert.False(Settings.Model.GetBool("GameBlockedWindow"));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using RocketGame.Game;
 using org.ElvoMex.Core;
 using org.ElvoMex.Core.Model;
+using org.ElvoMex.Core.Translation;
 using org.ElvoMex.Tools;
 using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
@@ -58,6 +59,9 @@ namespace SolreTec.RocketGame.InternalRocket
                 Settings.GlobalModel.Set("Maintenance", rocket.Maintenance.Value);
                 Settings.GlobalModel.Set("BlockDevice", rocket.BlockDevice.Value);
                 Settings.GlobalModel.Set("MobileClientDisable", rocket.MobileClientDisable.Value);
+                Settings.GlobalModel.Set("MaintenanceMessage", Text.Get("app.rocket_mobile.maintenance"));
+                Settings.GlobalModel.Set("BlockDeviceMessage", Text.Get("app.rocket_mobile.block_device"));
+                Settings.GlobalModel.Set("MobileClientDisableMessage", Text.Get("app.rocket_mobile.mobile_client_disable"));
             }
 
             if (rocket.Jackpots != null)
