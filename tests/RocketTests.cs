@@ -25,7 +25,7 @@ namespace Tests
 
         private void Click(string name)
         {
-            WaitFor(() => GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
+            WaitFor(() => GameObject.Find(name)?.GetComponent<UnityEngine.UI.Button>().interactable == true);
             Host.Click(GameObject.Find(name));
         }
 
@@ -126,6 +126,19 @@ namespace Tests
             _server.Rocket.Maintenance = false;
             WaitFor(() => MainState == "Ready");
             Assert.False(Settings.Model.GetBool("GameBlockedWindow"));
+        }
+
+        [Fact]
+        public void PlayerViewsAndSettingsWindowAreJoined()
+        {
+            WaitFor(() => PlayerState == "Ready" && GameObject.Find("MainButton")?.transform.parent.name == "Ready");
+            Assert.Null(GameObject.Find("Play"));
+            Assert.Null(GameObject.Find("Place"));
+            Assert.NotNull(GameObject.Find("BalanceText"));
+            Host.Click(GameObject.Find("SettingsButton"));
+            Assert.NotNull(GameObject.Find("SoundButton"));
+            Host.Click(GameObject.Find("CloseButton"));
+            Assert.Null(GameObject.Find("SoundButton"));
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using org.ElvoMex.Tools;
 using org.ElvoMex.Tools.Anims.AnimCore;
+using RocketGame;
 using SolreTec.Common.Tools;
 using SolreTec.Piggy.Tools;
 using SolreTec.RocketGameMobile;
@@ -15,7 +18,8 @@ using UnityEngine.UI;
 namespace Example.Scenes
 {
     // The mobile Rocket: the app's start (kept from the launcher when there is one), the game's main and player FSMs,
-    // the player with its texts, auto panel and buttons, the jackpots with their scroller.
+    // the player with its texts, auto panel, place container and buttons (the main button per state), the settings window,
+    // the jackpots with their scroller.
     public static class Mobile_RocketScene
     {
         public static void Build()
@@ -34,12 +38,29 @@ namespace Example.Scenes
             player.AddComponent<RocketPlayerMobile>();
             var mainButton = Child(player, "MainButtonState").AddComponent<WlRocketPlayerMainButton>();
             var data = typeof(WlRocketPlayerMainButton).GetNestedType("WlPlayerMainButtonData", BindingFlags.NonPublic);
-            Host.Set(mainButton, "_buttons", Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(data)));
+            var states = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(data));
+            Host.Set(mainButton, "_buttons", states);
+            Host.Set(mainButton, "_animOpen", mainButton.gameObject.AddComponent<AxAnim>());
+            foreach (var type in new[] { EPilotPlayerStateType.Ready, EPilotPlayerStateType.Bet, EPilotPlayerStateType.Play, EPilotPlayerStateType.WaitPlay })
+            {
+                var state = Activator.CreateInstance(data);
+                var container = Child(mainButton.gameObject, type.ToString());
+                Host.Set(state, "_container", container);
+                Host.Set(state, "_btn", ModelButton(container, "MainButton"));
+                Host.Set(state, "_types", new List<EPilotPlayerStateType> { type });
+                states.Add(state);
+            }
+
+            var place = Child(player, "PlaceContainer").AddComponent<WlRocketPlaceContainer>();
+            var placeBox = Child(place.gameObject, "Place");
+            Host.Set(place, "_placeContainer", placeBox);
+            Host.Set(place, "_placeText", Child(placeBox, "PlaceText").AddComponent<TextMeshProUGUI>());
             var bet = Child(player, "BetText");
             bet.AddComponent<TextMeshProUGUI>();
             bet.AddComponent<WlRocketPlayerBetText>();
-            var balance = Child(player, "BalanceText");
+            var balance = Child(place.gameObject, "BalanceText");
             balance.AddComponent<TextMeshProUGUI>();
+            Host.Set(place, "_balanceContainer", balance);
             Host.Set(balance.AddComponent<TMPMoneyDataBind>(), "_textModelName", "P1Balance");
             var win = Child(player, "WinText");
             Host.Set(win.AddComponent<WlRocketPlayerWinText>(), "_text", win.AddComponent<TextMeshProUGUI>());
@@ -47,12 +68,21 @@ namespace Example.Scenes
             Host.Set(jp.AddComponent<WlRocketPlayerJpText>(), "_jpText", jp.AddComponent<TextMeshProUGUI>());
             var autoPanel = Child(player, "AutoPanel");
             Host.Set(autoPanel.AddComponent<RocketPlayerAutoTopPanelEnabler>(), "_openCloseAnim", autoPanel.AddComponent<AxAnim>());
-            foreach (var name in new[] { "MainButton", "BetUp", "BetDown", "Auto", "LobbyButton" })
+            foreach (var name in new[] { "BetUp", "BetDown", "Auto", "LobbyButton" })
             {
-                var button = Child(player, name);
-                button.AddComponent<Button>();
-                Host.Set(button.AddComponent<ModelButton>(), "_name", name);
+                ModelButton(player, name);
             }
+
+            var settings = new GameObject("SettingsWindow").AddComponent<MobileRocketSettingsWindow>();
+            var content = Child(settings.gameObject, "SettingsContent");
+            Host.Set(settings, "_content", content);
+            Host.Set(settings, "_openBtn", Child(settings.gameObject, "SettingsButton").AddComponent<Button>());
+            foreach (var name in new[] { "Close", "Sound", "Music" })
+            {
+                Host.Set(settings, $"_{name.ToLower()}Btn", Child(content, name + "Button").AddComponent<Button>());
+            }
+
+            content.SetActive(false);
 
             var jackpots = new GameObject("Jackpots");
             var space = jackpots.AddComponent<MobileJackpotEmptySpace>();
@@ -77,6 +107,13 @@ namespace Example.Scenes
                 Host.Set(jackpot, "_order", order);
                 Host.Set(jackpot, "_view", view);
             }
+        }
+
+        private static Button ModelButton(GameObject parent, string name)
+        {
+            var button = Child(parent, name).AddComponent<Button>();
+            Host.Set(button.gameObject.AddComponent<ModelButton>(), "_name", name);
+            return button;
         }
 
         private static GameObject Child(GameObject parent, string name)
