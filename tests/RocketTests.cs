@@ -25,7 +25,7 @@ namespace Tests
 
         private void Click(string name)
         {
-            WaitFor(() => GameObject.Find(name).GetComponent<UnityEngine.UI.Button>().interactable);
+            WaitFor(() => GameObject.Find(name)?.GetComponent<UnityEngine.UI.Button>().interactable == true);
             Host.Click(GameObject.Find(name));
         }
 
@@ -41,10 +41,11 @@ namespace Tests
         [Fact]
         public void MainFsmFollowsTheRounds()
         {
+            _server.Rocket.MinCrashKf = _server.Rocket.MaxCrashKf = 150;
             WaitFor(() => MainState == "Ready");
             WaitFor(() => MainState == "Play" || MainState == "PlayTurbo");
             WaitFor(() => MainState == "Lose");
-            Assert.StartsWith("Crashed at x", Settings.Model.GetString("KfText"));
+            Assert.Equal("Crashed at x1.50", Settings.Model.GetString("KfText"));
             WaitFor(() => MainState == "Ready");
         }
 
@@ -63,6 +64,9 @@ namespace Tests
             Assert.True(bet.TakeKf >= 100);
             Assert.Equal(10 * bet.TakeKf / 100, bet.Win);
             Assert.Equal(990 + bet.Win, Settings.Model.GetLong("P1BalanceReal"));
+            Click("MainButton");
+            Assert.Equal("WaitNextRound", PlayerState);
+            WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 980 + bet.Win);
         }
 
         [Fact]
@@ -118,9 +122,23 @@ namespace Tests
             _server.Rocket.Maintenance = true;
             WaitFor(() => MainState == "GameBlocked");
             Assert.True(Settings.Model.GetBool("GameBlockedWindow"));
+            Assert.Equal("The game is under maintenance", Settings.GlobalModel.GetString("GameBlockedMessage"));
             _server.Rocket.Maintenance = false;
             WaitFor(() => MainState == "Ready");
             Assert.False(Settings.Model.GetBool("GameBlockedWindow"));
+        }
+
+        [Fact]
+        public void PlayerViewsAndSettingsWindowAreJoined()
+        {
+            WaitFor(() => PlayerState == "Ready" && GameObject.Find("MainButton")?.transform.parent.name == "Ready");
+            Assert.Null(GameObject.Find("Play"));
+            Assert.Null(GameObject.Find("Place"));
+            Assert.NotNull(GameObject.Find("BalanceText"));
+            Host.Click(GameObject.Find("SettingsButton"));
+            Assert.NotNull(GameObject.Find("SoundButton"));
+            Host.Click(GameObject.Find("CloseButton"));
+            Assert.Null(GameObject.Find("SoundButton"));
         }
 
         [Fact]
