@@ -225,16 +225,20 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayButtonOpensTheGameAndTheLobbyButtonReturns()
+        public void PlayButtonOpensTheGameWhoseLostBetTheLobbyShowsAfterItsButtonReturns()
         {
             ToReady();
-            _server.Lobby.Deposit(Token, 1001, 100);
+            _server.Rocket.MaxCrashKf = 101;
+            _server.Rocket.JackpotChance = 0;
+            _server.Lobby.Deposit(Token, 1001, 300);
             Assert.True(Until(() => GameObject.Find("GameRocket").GetComponent<Button>().interactable));
             Host.Click(GameObject.Find("GameRocket"));
             Assert.Equal("Mobile_Rocket", SceneManager.GetActiveScene().name);
-            Assert.True(Until(() => Settings.Model.GetLong("P1BalanceReal") == 100));
+            Assert.True(Until(() => Settings.Model.GetLong("P1BalanceReal") == 300 && GameObject.Find("MainButton").GetComponent<Button>().interactable));
+            Host.Click(GameObject.Find("MainButton"));
+            Assert.True(Until(() => Settings.Model.GetLong("P1BalanceReal") == 290 && GameObject.Find("LobbyButton").GetComponent<Button>().interactable, 20));
             Host.Click(GameObject.Find("LobbyButton"));
-            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Mobile_Lobby"));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Mobile_Lobby" && Model["SelectedBalanceText"] == "2.90"));
         }
 
         [Fact]

@@ -16,6 +16,8 @@ namespace Tests
             _server.Rocket.BetSeconds = 1;
             _server.Rocket.PauseSeconds = 0.5;
             _server.Rocket.Growth = 1;
+            _server.Rocket.JackpotChance = 0;
+            Settings.GlobalModel.Set("ReferrerId", 0L);
             SceneManager.LoadScene("Mobile_Rocket");
         }
 
@@ -29,13 +31,13 @@ namespace Tests
             Host.Click(GameObject.Find(name));
         }
 
-        private void BetAndWaitPlay()
+        private void BetAndWaitPlay(long jackpot = 0)
         {
             _server.Deposit(TokenHex, 1000);
             WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Ready" && PlayerState == "Ready");
             Click("MainButton");
             WaitFor(() => PlayerState == "Play");
-            Assert.Equal(990, Settings.Model.GetLong("P1BalanceReal"));
+            Assert.Equal(990 + jackpot, Settings.Model.GetLong("P1BalanceReal"));
         }
 
         [Fact]
@@ -124,13 +126,21 @@ namespace Tests
         }
 
         [Fact]
-        public void JackpotsReachTheViews()
+        public void JackpotsReachTheViewsAndABetWinsOne()
         {
             WaitFor(() => GameObject.Find("EmptySpace") == null);
             Assert.NotNull(GameObject.Find("JpSmallBar"));
-            Assert.Equal("Major", GameObject.Find("Jackpot2").transform.GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text);
-            Assert.Equal("Min bet 1.00", GameObject.Find("Jackpot2").transform.GetChild(0).GetChild(2).GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("Major", JackpotText(2, 0));
+            Assert.Equal("Min bet 1.00", JackpotText(2, 2));
             Assert.False(GameObject.Find("Jackpot1").transform.GetChild(0).GetChild(2).gameObject.activeSelf);
+
+            _server.Rocket.JackpotChance = 1;
+            BetAndWaitPlay(5001);
+            Assert.Equal("Jackpot 50.01", GameObject.Find("JpText").GetComponent<TMPro.TMP_Text>().text);
+            WaitFor(() => JackpotText(1, 1) == "50.00" && JackpotText(2, 1) == "500.01");
         }
+
+        private static string JackpotText(int order, int child) =>
+            GameObject.Find($"Jackpot{order}").transform.GetChild(0).GetChild(child).GetComponent<TMPro.TMP_Text>().text;
     }
 }

@@ -10,7 +10,7 @@ namespace Tests
 {
     public sealed class TestBotsTests : SceneTest
     {
-        private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotWeb", "BotLogFile" };
+        private static readonly string[] Variables = { "ServerHost", "ServerPort", "ServerTcpPort", "BotDevices", "BotPlayers", "BotWeb", "BotLogFile" };
         private readonly string _log = Path.GetTempFileName();
 
         public TestBotsTests() : base(timeout: 20)
@@ -21,6 +21,7 @@ namespace Tests
             _server.Rocket.MaxCrashKf = 300;
             Environment.SetEnvironmentVariable("BotDevices", "1");
             Environment.SetEnvironmentVariable("BotLogFile", _log);
+            org.ElvoMex.Core.Settings.GlobalModel.Set("ReferrerId", 0L);
         }
 
         public override void Dispose()
@@ -54,10 +55,12 @@ namespace Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void DevicePlaysRoundsAfterADeposit(bool web)
+        public void DeviceOfTwoPlayersPlaysRoundsFromBothPlacesAfterADeposit(bool web)
         {
+            Environment.SetEnvironmentVariable("BotPlayers", "2");
             PlayRounds(web, 1000);
             WaitFor(() => Lines().Any(l => l.Contains(" Win=") || l.Contains(" Lose=")));
+            WaitFor(() => Lines().Any(l => l.Contains("account=1") && l.Contains("place=2 Bet=10 [Balance=")));
             Assert.Contains(Lines(), l => l.Contains("account=1") && l.Contains("place=1 Bet=10 [Balance="));
         }
 

@@ -15,7 +15,6 @@ namespace GameServer
         private const long PinLifetimeMs = 60_000;
 
         private readonly Server _server;
-        private readonly ConcurrentDictionary<(string Token, long Referrer), long> _wallets = new ConcurrentDictionary<(string, long), long>();
         private readonly ConcurrentDictionary<string, PMobileOTP> _pins = new ConcurrentDictionary<string, PMobileOTP>();
         private readonly object _depositLock = new object();
         private long _depositReferrer;
@@ -32,15 +31,13 @@ namespace GameServer
         {
             lock (_depositLock)
             {
-                _wallets.TryGetValue((token, referrer), out var balance);
-                if (balance + amount < 0)
+                if (_server.Balance(token, referrer) + amount < 0)
                 {
                     throw new InvalidOperationException("insufficient funds");
                 }
-                _wallets[(token, referrer)] = balance + amount;
                 _depositReferrer = referrer;
                 _depositAmount = amount;
-                _server.Deposit(token, amount);
+                _server.Deposit(token, amount, referrer);
                 _depositReferrer = 0;
             }
         }
@@ -128,13 +125,8 @@ namespace GameServer
 
         private void AddBalances(string token, PResponse response)
         {
-            var wallets = _wallets.Where(w => w.Key.Token == token).ToList();
-            if (wallets.Count == 0)
-            {
-                return;
-            }
             response.Balances.Clear();
-            response.Balances.Add(wallets.Select(w => new PBalance { Referrer = (ulong)w.Key.Referrer, Value = w.Value, Place = 1 }));
+            response.Balances.Add(_server.Wallets(token).Select(w => new PBalance { Referrer = (ulong)w.Referrer, Value = w.Balance, Place = 1 }));
         }
     }
 }

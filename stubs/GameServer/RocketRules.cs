@@ -1,5 +1,6 @@
 // Stands in for the Rocket game server: rounds on a timer (bet window, rising multiplier, crash at a random point),
-// bets debited from the wallet, take and auto-take credited at the multiplier, state and own bets pushed to subscribers.
+// bets debited from the wallet, take and auto-take credited at the multiplier, state and own bets pushed to subscribers,
+// jackpots grown by each bet and now and then paid to a bet that meets their minimum bet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace GameServer
     {
         private readonly object _lock = new object();
         private readonly Random _random = new Random();
+        private readonly Dictionary<ulong, long> _jackpotSeeds;
         private readonly List<(Account Account, PRocketBet Bet)> _bets = new List<(Account, PRocketBet)>();
         private readonly Action<Func<string, PResponse>, Func<string, PWebModuleEvent>> _push;
         private readonly Timer _timer;
@@ -27,6 +29,7 @@ namespace GameServer
         public double Growth { get; set; } = 0.2;
         public long MinCrashKf { get; set; } = 101;
         public long MaxCrashKf { get; set; } = 10000;
+        public double JackpotChance { get; set; } = 0.02;
         public bool Maintenance { get; set; }
         public bool BlockDevice { get; set; }
         public bool MobileClientDisable { get; set; }
@@ -39,6 +42,7 @@ namespace GameServer
         internal RocketRules(Action<Func<string, PResponse>, Func<string, PWebModuleEvent>> push)
         {
             _push = push;
+            _jackpotSeeds = Jackpots.ToDictionary(j => j.JackpotId, j => j.Accumulate);
             _timer = new Timer(_ => Tick(), null, 50, 50);
         }
 
@@ -90,7 +94,7 @@ namespace GameServer
             lock (_lock)
             {
                 var rocket = request.Rocket ?? new PRocketRequest();
-                var error = Apply(account, rocket.Action, rocket.Place, rocket.Bet, rocket.AutoTakeKf);
+                var error = Apply(account, rocket.Action, rocket.Place, rocket.Bet, rocket.AutoTakeKf, response.Events);
                 response.Status = error == null ? PStatus.Ok : PStatus.Error;
                 response.StatusDescription = error ?? "";
                 response.Rocket = State(account.Token);
@@ -106,7 +110,7 @@ namespace GameServer
             lock (_lock)
             {
                 Enum.TryParse<PRocketAction>(request.Method, true, out var action);
-                var error = Apply(account, action, (int)request.Place, (long)request.Bet, request.AutoTakeKf);
+                var error = Apply(account, action, (int)request.Place, (long)request.Bet, request.AutoTakeKf, new List<PEvent>());
                 response.Code = error == null ? response.Code : 400;
                 response.Error = error ?? "";
                 response.Balance.Credits = account.Balance;
@@ -124,7 +128,7 @@ namespace GameServer
             }
         }
 
-        private string Apply(Account account, PRocketAction action, int place, long amount, long autoTakeKf)
+        private string Apply(Account account, PRocketAction action, int place, long amount, long autoTakeKf, IList<PEvent> events)
         {
             var own = _bets.FirstOrDefault(b => b.Account == account && b.Bet.Place == place).Bet;
             switch (action)
@@ -141,6 +145,7 @@ namespace GameServer
                         account.Balance -= amount;
                     }
                     _bets.Add((account, new PRocketBet { Place = place, Bet = amount, AutoTakeKf = autoTakeKf, Round = _round }));
+                    PayJackpot(account, place, amount, events);
                     return null;
                 case PRocketAction.Take:
                     if (_status != PEventGameState.Play || own == null || own.Win > 0)
@@ -169,6 +174,26 @@ namespace GameServer
             {
                 account.Balance += bet.Win;
             }
+        }
+
+        private void PayJackpot(Account account, int place, long bet, IList<PEvent> events)
+        {
+            foreach (var jackpot in Jackpots)
+            {
+                jackpot.Accumulate += bet / 10;
+            }
+
+            var won = Jackpots.FirstOrDefault(j => bet >= j.MinBet && _random.NextDouble() < JackpotChance);
+            if (won == null)
+            {
+                return;
+            }
+            lock (account)
+            {
+                account.Balance += won.Accumulate;
+            }
+            events.Add(new PEvent { Type = PEventType.Jackpot, Amount = won.Accumulate, Place = place, AdditionalId = (long)won.JackpotId });
+            won.Accumulate = _jackpotSeeds[won.JackpotId];
         }
 
         private IEnumerable<PRocketBet> Own(string token)

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Net.WebSockets;
@@ -18,6 +19,7 @@ namespace GameServer
     public class Account
     {
         public string Token { get; init; }
+        public long Referrer { get; init; }
         public long Balance { get; set; }
     }
 
@@ -36,7 +38,7 @@ namespace GameServer
         private const int OkCode = 200;
         private const int UnauthorizedCode = 401;
 
-        private readonly ConcurrentDictionary<string, Account> _accounts = new ConcurrentDictionary<string, Account>();
+        private readonly ConcurrentDictionary<(string, long), Account> _accounts = new ConcurrentDictionary<(string, long), Account>();
         private readonly ConcurrentDictionary<string, ConcurrentDictionary<object, Action<Account, long>>> _subscribers = new ConcurrentDictionary<string, ConcurrentDictionary<object, Action<Account, long>>>();
         private readonly Dictionary<string, IGameRules> _webRules = new Dictionary<string, IGameRules>();
         private readonly Dictionary<PModule, IGameRules> _tcpRules = new Dictionary<PModule, IGameRules>();
@@ -92,14 +94,14 @@ namespace GameServer
             _ = AcceptTcp();
         }
 
-        public long Balance(string token)
+        public long Balance(string token, long referrer = 0)
         {
-            return GetAccount(token).Balance;
+            return GetAccount(token, referrer).Balance;
         }
 
-        public void Deposit(string token, long amount)
+        public void Deposit(string token, long amount, long referrer = 0)
         {
-            var account = GetAccount(token);
+            var account = GetAccount(token, referrer);
             lock (account)
             {
                 account.Balance += amount;
@@ -129,9 +131,14 @@ namespace GameServer
             return _subscribers.TryGetValue(token, out var subscribers) ? subscribers.Count : 0;
         }
 
-        private Account GetAccount(string token)
+        internal IEnumerable<Account> Wallets(string token)
         {
-            return _accounts.GetOrAdd(token, t => new Account { Token = t });
+            return _accounts.Values.Where(a => a.Token == token);
+        }
+
+        private Account GetAccount(string token, long referrer = 0)
+        {
+            return _accounts.GetOrAdd((token, referrer), k => new Account { Token = k.Item1, Referrer = k.Item2 });
         }
 
         private void Subscribe(string token, object subscriber, Action<Account, long> push)
@@ -328,7 +335,7 @@ namespace GameServer
             }
 
             var token = Convert.ToHexStringLower(request.Token.ToByteArray());
-            var account = GetAccount(token);
+            var account = GetAccount(token, request.Referrer);
             if (request.Connection?.Type == PRequestType.Subscribe)
             {
                 if (_tcpRules.TryGetValue(request.Module, out var gameRules) && gameRules == Rocket)
@@ -341,7 +348,7 @@ namespace GameServer
                     var push = new PResponse
                     {
                         Events = { new PEvent { Type = PEventType.BalanceChanged, Amount = amount, Token = request.Token, AdditionalId = request.Referrer } },
-                        Balances = { new PBalance { Value = acc.Balance, Referrer = (ulong)request.Referrer, Place = 1 } }
+                        Balances = { new[] { acc, account }.Distinct().Select(a => new PBalance { Value = a.Balance, Referrer = (ulong)a.Referrer, Place = 1 }) }
                     };
                     if (_tcpRules.TryGetValue(request.Module, out var pushRules))
                     {

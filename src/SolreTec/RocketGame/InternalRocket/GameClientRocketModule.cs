@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Google.Protobuf.Collections;
 using org.ElvoMex.Core;
+using org.ElvoMex.Core.FiniteStateMachine;
 using org.ElvoMex.Core.Model;
 using SolreTec.Common.Internal.Client;
 using SolreTec.Common.Internal.Middleware;
@@ -43,7 +44,10 @@ namespace SolreTec.RocketGame.InternalRocket
 
         protected void UpdatePlayerBalance(PBalance balance)
         {
-            Model.Set(CommonUtils.Field(balance.Place == 0 ? 1 : balance.Place, "BalanceReal"), balance.Value);
+            for (var place = 1; place <= (Model.GetList<FSM>("playerfsms")?.Count ?? 1); place++)
+            {
+                Model.Set(CommonUtils.Field(place, "BalanceReal"), balance.Value);
+            }
         }
     }
 }
