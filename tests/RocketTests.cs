@@ -143,9 +143,13 @@ namespace Tests
             Assert.Null(GameObject.Find("SoundButton"));
         }
 
-        [Fact]
-        public void JackpotsReachTheViewsAndABetWinsOne()
+        [Theory]
+        [InlineData("Mobile_Rocket")]
+        [InlineData("Web_Rocket")]
+        public void JackpotsReachTheViewsAndABetWinsOne(string scene)
         {
+            Host.Reset();
+            SceneManager.LoadScene(scene);
             WaitFor(() => GameObject.Find("EmptySpace") == null);
             Assert.NotNull(GameObject.Find("JpSmallBar"));
             Assert.Equal("Major", JackpotText(2, 0));
@@ -154,7 +158,7 @@ namespace Tests
 
             _server.Rocket.JackpotChance = 1;
             BetAndWaitPlay(5001);
-            Assert.Equal("Jackpot 50.01", GameObject.Find("JpText").GetComponent<TMPro.TMP_Text>().text);
+            WaitFor(() => GameObject.Find("JpText").GetComponent<TMPro.TMP_Text>().text == "Jackpot 50.01");
             WaitFor(() => JackpotText(1, 1) == "50.00" && JackpotText(2, 1) == "500.01");
         }
 

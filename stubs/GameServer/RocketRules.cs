@@ -15,6 +15,7 @@ namespace GameServer
         private readonly object _lock = new object();
         private readonly Random _random = new Random();
         private readonly Dictionary<ulong, long> _jackpotSeeds;
+        private readonly Dictionary<string, PEvent> _webJackpots = new Dictionary<string, PEvent>();
         private readonly List<(Account Account, PRocketBet Bet)> _bets = new List<(Account, PRocketBet)>();
         private readonly Action<Func<string, PResponse>, Func<string, PWebModuleEvent>> _push;
         private readonly Timer _timer;
@@ -84,7 +85,9 @@ namespace GameServer
                 {
                     Module = "rocket",
                     RocketGeneratorState = new PRocketGeneratorState { Status = (uint)_status, Round = _round, Kf = _kf },
-                    RocketGeneratorStakes = new PRocketGeneratorStakes { Stakes = { Own(token).Select(ToReceipt) } }
+                    RocketGeneratorStakes = new PRocketGeneratorStakes { Stakes = { Own(token).Select(ToReceipt) } },
+                    JackpotEvent = _webJackpots.Remove(token, out var won) ? new PJackpotWebEvent { Amount = won.Amount } : null,
+                    Place = (uint)(won?.Place ?? 0)
                 });
             }
         }
@@ -110,7 +113,12 @@ namespace GameServer
             lock (_lock)
             {
                 Enum.TryParse<PRocketAction>(request.Method, true, out var action);
-                var error = Apply(account, action, (int)request.Place, (long)request.Bet, request.AutoTakeKf, new List<PEvent>());
+                var events = new List<PEvent>();
+                var error = Apply(account, action, (int)request.Place, (long)request.Bet, request.AutoTakeKf, events);
+                foreach (var won in events)
+                {
+                    _webJackpots[account.Token] = won;
+                }
                 response.Code = error == null ? response.Code : 400;
                 response.Error = error ?? "";
                 response.Balance.Credits = account.Balance;

@@ -52,6 +52,16 @@ namespace SolreTec.Common.Internal.Client
                 });
             }
 
+            if (moduleEvent.JackpotEvent != null)
+            {
+                res.Events.Add(new MwGameEvent
+                {
+                    Type = EGameEventType.Jackpot,
+                    Amount = moduleEvent.JackpotEvent.Amount,
+                    Place = (int)moduleEvent.Place
+                });
+            }
+
             return res;
         }
     }
