@@ -58,7 +58,7 @@ namespace Tests
         {
             Host.Reset();
             SceneManager.LoadScene(scene);
-            _server.Rocket.MinCrashKf = 1000;
+            _server.Rocket.MinCrashKf = _server.Rocket.MaxCrashKf;
             BetAndWaitPlay();
             Click("MainButton");
             WaitFor(() => PlayerState == "Ready");
