@@ -74,8 +74,11 @@ namespace Tests
         [Fact]
         public void BetIsLostOnACrash()
         {
-            _server.Rocket.MaxCrashKf = 150;
-            BetAndWaitPlay();
+            _server.Rocket.MinCrashKf = _server.Rocket.MaxCrashKf = 100;
+            _server.Deposit(TokenHex, 1000);
+            WaitFor(() => Settings.Model.GetLong("P1BalanceReal") == 1000 && MainState == "Lose");
+            WaitFor(() => MainState == "Ready");
+            Click("MainButton");
             WaitFor(() => MainState == "Lose");
             WaitFor(() => PlayerState == "Ready");
             Assert.Equal(0, Settings.Model.Get<MwBet>("P1PilotBet").Win);

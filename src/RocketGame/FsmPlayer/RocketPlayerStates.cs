@@ -139,7 +139,7 @@ namespace RocketGame.FsmPlayer
 
         private void CheckRound()
         {
-            if (_accepted && Rocket.State.Status == PEventGameState.Play && TryFindPlayerBet(out var bet))
+            if (_accepted && Rocket.State.Status != PEventGameState.Bet && TryFindPlayerBet(out var bet))
             {
                 Rocket.PilotBet = bet;
                 Parent.Change("Play");
