@@ -54,7 +54,12 @@ namespace Example
                 switch (parts[0])
                 {
                     case "wait":
-                        Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                        if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+                        {
+                            Console.WriteLine("usage: wait <seconds>");
+                            break;
+                        }
+                        Wait(seconds);
                         break;
                     case "click":
                         var target = GameObject.Find(arg);
@@ -62,7 +67,11 @@ namespace Example
                         Host.Frame(FrameTime);
                         break;
                     case "key":
-                        var key = Enum.Parse<Key>(arg, true);
+                        if (!Enum.TryParse<Key>(arg, true, out var key))
+                        {
+                            Console.WriteLine($"unknown key: {arg}");
+                            break;
+                        }
                         Host.PressKey(key);
                         Host.Frame(FrameTime);
                         Host.ReleaseKey(key);

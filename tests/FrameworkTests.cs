@@ -132,6 +132,24 @@ namespace Tests
             Assert.Equal(stopsAtEnd + 1, stops);
         }
 
+        [Fact]
+        public void LoopingPathRunsItsStepsOncePerUpdate()
+        {
+            var path = new CPath { Loop = true };
+            var runs = 0;
+            path.Wait(0f).Action(() =>
+            {
+                if (++runs > 3)
+                {
+                    path.StopPath();
+                }
+            });
+            path.DoUpdate(Dt);
+            Assert.Equal(1, runs);
+            path.DoUpdate(Dt);
+            Assert.Equal(2, runs);
+        }
+
         [Theory]
         [InlineData("BackIn")]
         [InlineData("BackOut")]

@@ -68,6 +68,11 @@ namespace Tests
             Assert.Equal(new[] { "GateTop x10", "GateRare x3", "GateCommon x1.2", "GateCommon x0.5", "GateRare x1.5", "GateTop x5", "GateCommon " },
                 Enumerable.Range(0, 7).Select(i => Shown("Gate" + i)));
             Assert.Equal("GateTop FREE", Shown("BonusGateLeft"));
+
+            var symmetric = new long[] { 500, 150, 50, 50, 150, 500 };
+            Model.Get<SolreTec.Plinko.PlinkoGameLogic>("GameLogicInstance")
+                .ReceiveNewGoals(symmetric.Prepend(0).Select(kf => new ZalmeNo.Internal.Proto.Stellar.PPlinkoGoal { Kf = kf }).ToList());
+            Assert.Equal(symmetric.Select(kf => (ulong)kf), Enumerable.Range(0, 6).Select(i => Gate("Gate" + i).TrueKF));
         }
 
         [Fact]

@@ -21,24 +21,37 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, 0f)]
-        [InlineData(false, 30f)]
-        public void PlatformUIObjectSpawnerSpawnsItsObjectUnderItself(bool resetPosition, float x)
+        [InlineData(true, 0f, RuntimePlatform.LinuxPlayer, "Desktop")]
+        [InlineData(false, 30f, RuntimePlatform.LinuxPlayer, "Desktop")]
+        [InlineData(true, 0f, RuntimePlatform.Android, "Mobile")]
+        [InlineData(true, 0f, RuntimePlatform.WebGLPlayer, "Web")]
+        public void PlatformUIObjectSpawnerSpawnsItsPlatformsObjectUnderItself(bool resetPosition, float x, RuntimePlatform platform, string expected)
         {
             GameObject spawner = null;
-            Play(() =>
+            Host.SetPlatform(platform);
+            try
             {
-                var item = new GameObject("Item").GetComponent<RectTransform>();
-                item.anchoredPosition = new Vector2(30, 40);
-                spawner = new GameObject("Spawner");
-                var component = spawner.AddComponent<PlatformUIObjectSpawner>();
-                Host.Set(component, "_desktopObject", item);
-                Host.Set(component, "_resetPosition", resetPosition);
-            });
+                Play(() =>
+                {
+                    spawner = new GameObject("Spawner");
+                    var component = spawner.AddComponent<PlatformUIObjectSpawner>();
+                    foreach (var name in new[] { "Desktop", "Mobile", "Web" })
+                    {
+                        var item = new GameObject(name).GetComponent<RectTransform>();
+                        item.anchoredPosition = new Vector2(30, 40);
+                        Host.Set(component, $"_{name.ToLowerInvariant()}Object", item);
+                    }
+                    Host.Set(component, "_resetPosition", resetPosition);
+                });
+            }
+            finally
+            {
+                Host.SetPlatform(RuntimePlatform.LinuxPlayer);
+            }
 
             Assert.Equal(1, spawner.transform.childCount);
             var spawned = (RectTransform)spawner.transform.GetChild(0);
-            Assert.Equal("Item(Clone)", spawned.name);
+            Assert.Equal(expected + "(Clone)", spawned.name);
             Assert.Equal(x, spawned.anchoredPosition.x);
         }
 

@@ -12,7 +12,8 @@ namespace SolreTec.Piggy.Views
 
         void Awake()
         {
-            RectTransform objectToSpawn = _desktopObject;
+            RectTransform objectToSpawn = Application.platform == RuntimePlatform.WebGLPlayer ? _webObject
+                : Application.isMobilePlatform ? _mobileObject : _desktopObject;
 
             if (!objectToSpawn)
                 return;

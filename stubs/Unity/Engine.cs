@@ -34,7 +34,18 @@ namespace UnityEngine
     {
         public static string absoluteURL { get; } = "";
 
+        public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
+
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android;
+
         public static void OpenURL(string url) => Console.WriteLine($"OpenURL {url}");
+    }
+
+    public enum RuntimePlatform
+    {
+        LinuxPlayer,
+        Android,
+        WebGLPlayer
     }
 
     public static class Debug

@@ -108,6 +108,11 @@ namespace UnityEngine
             Screen.safeArea = safeArea;
         }
 
+        public static void SetPlatform(RuntimePlatform platform)
+        {
+            Application.platform = platform;
+        }
+
         public static void Set(object target, string field, object value)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)

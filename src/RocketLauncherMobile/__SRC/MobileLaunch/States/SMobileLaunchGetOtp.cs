@@ -38,7 +38,7 @@ namespace SolreTec.RocketGameMobile._SRC.MobileLaunch.States
             
             UpdatePlaceHolder();
 
-            if (Model.GetString("InputPhone") == null)
+            if (string.IsNullOrEmpty(Model.GetString("InputPhone")))
             {
                 Model.Set("InputPhone", AuthService.Instance.GetDefaultStartPhone());
             }

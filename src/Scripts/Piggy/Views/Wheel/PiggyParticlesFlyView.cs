@@ -72,6 +72,7 @@ namespace SolreTec.Piggy.Views.Wheel
                                     Action afterFlyEnd = null, Vector2? customControlDelta = null)
         { 
             Path.StopPath();
+            _flyStarPath = Path;
             if (_waitBeforeShowTime > 0f)
             {
                 Path.Wait(_waitBeforeShowTime);

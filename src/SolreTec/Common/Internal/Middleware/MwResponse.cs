@@ -48,8 +48,11 @@ namespace SolreTec.Common.Internal.Middleware
 
     public class GameTcpException<T> : Exception
     {
+        public T Status { get; }
+
         public GameTcpException(T status, string message) : base(message)
         {
+            Status = status;
         }
     }
 }

@@ -110,6 +110,7 @@ namespace org.ElvoMex.Core.Path
                 if (!IsPlaying && Loop && _steps.Count > 0)
                 {
                     _current = 0;
+                    return;
                 }
                 else if (!IsPlaying)
                 {

@@ -254,6 +254,7 @@ namespace SolreTec.Plinko.Views.Balls
             durationList.Add(srcPart.Duration * UnityEngine.Random.Range(0.9f, 1.1f));
             EasingPath.EasingLinear(Path.Action(() =>
                 {
+                    _currentPathPlace = currentPathID;
                     from.Hit();
                     _startPos = transform.position;
 
@@ -287,7 +288,6 @@ namespace SolreTec.Plinko.Views.Balls
                 })
                 .Action(() =>
                 {
-                    _rotationSpeed *= -1f;
                     bounceTarget.Hit();
                     _startPos = transform.position;
 
@@ -314,6 +314,7 @@ namespace SolreTec.Plinko.Views.Balls
                     {
                         _rotationSpeed *= -1f;
                     }
+                    _rotationSpeed *= -1f;
                 })
                 .EasingLinear(
                 durationList[currentPathID] * 0.45f,

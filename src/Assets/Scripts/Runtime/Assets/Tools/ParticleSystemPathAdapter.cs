@@ -20,6 +20,7 @@ namespace SolreTec.Piggy.Tools
 
         public CPath PlayAndSetOnStop(Action onStop)
         {
+            _particleSystem.Play();
             return CreateNewPath(false)
                 .Wait(_particleSystem.main.duration)
                 .Stop(() => onStop?.Invoke());

@@ -63,7 +63,7 @@ namespace SolreTec.Piggy.Views.Jackpot
 
             jpOrdered = _jackpotsToShow.OrderBy(jp => jp.JackpotId);
 
-            if (_jackpotsToShow.Any(j => j.Order != 0)) jpOrdered = jpOrdered.ThenBy(jp => jp.Order);
+            if (_jackpotsToShow.Any(j => j.Order != 0)) jpOrdered = _jackpotsToShow.OrderBy(jp => jp.Order).ThenBy(jp => jp.JackpotId);
 
             void SetNamedJackpots()
             {

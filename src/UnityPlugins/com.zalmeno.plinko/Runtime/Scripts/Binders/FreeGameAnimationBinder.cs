@@ -26,6 +26,9 @@ namespace SolreTec.Plinko {
         private void OnFreeGameSwitch(bool freeGame) {
             _animator.SetBool("FreeGame", freeGame);
             _freeGameAmountPanel.SetActive(freeGame);
+            if (!freeGame) {
+                _isFreeGamesDone = false;
+            }
         }
 
         private void CheckState(int newVal) {

@@ -92,7 +92,7 @@ namespace SolreTec.Plinko {
             for (int i = 0; i < ordered.Length; i++) {
                 _gates[i].TrueKF = (ulong)ordered[i].Kf;
                 _gates[i].TrueRarity = PlinkoGate.GateEventToRarity(ordered[i].Event);
-                _kfToGate.Add((ulong)ordered[i].Kf, _gates[i]);
+                _kfToGate.TryAdd((ulong)ordered[i].Kf, _gates[i]);
             }
         }
 
