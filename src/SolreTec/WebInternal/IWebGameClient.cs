@@ -6,7 +6,7 @@ namespace SolreTec.WebInternal
     public interface IWebGameClient : IDisposable
     {
         IObservable<PWebModuleResponse> Request(PWebModuleRequest gameRequest);
-        void Update(float time);
+        void Update(float deltaTime);
         void DisposeGameModules();
         void ResetConnect();
     }

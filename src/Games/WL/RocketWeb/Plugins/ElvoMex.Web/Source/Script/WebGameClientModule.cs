@@ -87,10 +87,10 @@ namespace SolreTec.WebInternal
             TryInitTcpClient(ref client, WsPrefix + wsUrl);
         }
         
-        public virtual void Update(float time)
+        public virtual void Update(float deltaTime)
         {
-            _generatorClient?.Update(time);
-            _eventClient?.Update(time);
+            _generatorClient?.Update(deltaTime);
+            _eventClient?.Update(deltaTime);
         }
 
         public virtual void Dispose()
