@@ -40,11 +40,11 @@ namespace SolreTec.Piggy.Views.Wheel
         private const float ACCELERATION_TIME = .4f;
         private const float ACCELERATION_ANGLE = -120f;
         
-        private const float WHEEL_ANLE_THRESHOLD = -180;
+        private const float WHEEL_ANGLE_THRESHOLD = -180;
         private const float FULL_SPIN_TIME = .4f;
         private const float FULL_CIRCLE_ANGLE = -360f;
         
-        private const float DECCELERATION_ADD_TIME = .3f;
+        private const float DECELERATION_ADD_TIME = .3f;
         private const float SECTOR_SHIFT = 15f;
 
         private const float WAIT_AFTER_SPIN_TIME = 2.2f;
@@ -209,18 +209,18 @@ namespace SolreTec.Piggy.Views.Wheel
             }
 
             _isCurrentlySpin = true;
-            var nextSpinStarOptions = _wheelSpinOptions.Dequeue();
-            var sectorWithWin = GetRandomSectorWithMult(nextSpinStarOptions.Mult);
+            var nextSpinOptions = _wheelSpinOptions.Dequeue();
+            var sectorWithWin = GetRandomSectorWithMult(nextSpinOptions.Mult);
             
             _wheelFrame.sprite = _wheelFrameActive;
-            Model.EventManager.Invoke("OnWheelSpinStart", nextSpinStarOptions.Place);
+            Model.EventManager.Invoke("OnWheelSpinStart", nextSpinOptions.Place);
             
             ShowSpinToSector(sectorWithWin, () =>
             {
                 _isCurrentlySpin = false;
                 _wheelFrame.sprite = _wheelFrameDeactive;
                 
-                Model.EventManager.Invoke("OnWheelSpinEnd", nextSpinStarOptions.Place);
+                Model.EventManager.Invoke("OnWheelSpinEnd", nextSpinOptions.Place);
                 
                 if (!CheckNextSpin())
                 {
@@ -304,10 +304,10 @@ namespace SolreTec.Piggy.Views.Wheel
 
         public void StopSpin(int sectorIndex)
         {
-            var spinFactor = _wheelSpinTransform.localRotation.eulerAngles.z;
-            while (spinFactor > 0)
+            var startSpinProgress = _wheelSpinTransform.localRotation.eulerAngles.z;
+            while (startSpinProgress > 0)
             {
-                spinFactor += FULL_CIRCLE_ANGLE;
+                startSpinProgress += FULL_CIRCLE_ANGLE;
             }
         
             var spinSectorProgress = 360f / SectorsCount * sectorIndex + SECTOR_SHIFT + FULL_CIRCLE_ANGLE;
@@ -319,13 +319,13 @@ namespace SolreTec.Piggy.Views.Wheel
         
             var spinSectorRelativeProgress = spinSectorProgress - ACCELERATION_ANGLE;
 
-            var progressAngle_1 = FULL_SPIN_TIME * (FULL_CIRCLE_ANGLE - spinFactor) / FULL_CIRCLE_ANGLE;
-            var progressAngle_2 = FULL_SPIN_TIME * spinSectorRelativeProgress / FULL_CIRCLE_ANGLE;
+            var finishCircleTime = FULL_SPIN_TIME * (FULL_CIRCLE_ANGLE - startSpinProgress) / FULL_CIRCLE_ANGLE;
+            var toSectorTime = FULL_SPIN_TIME * spinSectorRelativeProgress / FULL_CIRCLE_ANGLE;
 
             Path.StopPath();
-            Path.EasingLinear(progressAngle_1, spinFactor, FULL_CIRCLE_ANGLE, UpdateSpinProgress)
-                .EasingLinear(progressAngle_2, 0, spinSectorRelativeProgress, UpdateSpinProgress)
-                .EasingBackEaseOut(DECCELERATION_ADD_TIME, spinSectorRelativeProgress, spinSectorProgress, UpdateSpinProgress)
+            Path.EasingLinear(finishCircleTime, startSpinProgress, FULL_CIRCLE_ANGLE, UpdateSpinProgress)
+                .EasingLinear(toSectorTime, 0, spinSectorRelativeProgress, UpdateSpinProgress)
+                .EasingBackEaseOut(DECELERATION_ADD_TIME, spinSectorRelativeProgress, spinSectorProgress, UpdateSpinProgress)
                 .Wait(WAIT_BEFORE_HIGHLIGHT_TIME)
                 .Action(() =>
                 {
@@ -369,7 +369,7 @@ namespace SolreTec.Piggy.Views.Wheel
             {
                 var result = _wheelSpinTransform.localRotation.eulerAngles.z;
                 
-                while (result < WHEEL_ANLE_THRESHOLD)
+                while (result < WHEEL_ANGLE_THRESHOLD)
                 {
                     result -= FULL_CIRCLE_ANGLE;
                 }
