@@ -256,15 +256,13 @@ namespace SolreTec.Piggy.Views.Wheel
 
             for (var index = 0; index < _wheelValues.Length; index++)
             {
-                var value = _wheelValues[index];
-                if (value == mult)
+                if (_wheelValues[index] == mult)
                 {
                     _sectorsToChoose.Add(index);
                 }
             }
 
-            var nextSector = CollectionUtils.RandomElement(_sectorsToChoose);
-            return nextSector;
+            return CollectionUtils.RandomElement(_sectorsToChoose);
         }
 
         private void ShowSpinToSector(int needSector, Action onSpinEnd = null)
