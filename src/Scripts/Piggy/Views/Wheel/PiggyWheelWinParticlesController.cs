@@ -55,10 +55,10 @@ namespace SolreTec.Piggy.Views.Wheel
             }
 
             PiggyParticlesFlyView trailParticlesPrefab;
-            var playerTrailParticls = _trailParticlesCollections.GetParticle(playerIndex);
-            if (playerTrailParticls)
+            var playerTrailParticles = _trailParticlesCollections.GetParticle(playerIndex);
+            if (playerTrailParticles)
             {
-                trailParticlesPrefab = playerTrailParticls.GetComponent<PiggyParticlesFlyView>();
+                trailParticlesPrefab = playerTrailParticles.GetComponent<PiggyParticlesFlyView>();
             }
             else
             {
