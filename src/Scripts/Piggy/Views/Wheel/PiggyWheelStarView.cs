@@ -115,10 +115,10 @@ namespace SolreTec.Piggy.Views.Wheel
         
         private void SetupFlyStar()
         {
-            var starsCollection = _flyStarCollections.GetParticle(Index);
-            if (starsCollection)
+            var playerFlyStar = _flyStarCollections.GetParticle(Index);
+            if (playerFlyStar)
             {
-                _flyStarPrefab = starsCollection.GetComponent<PiggyParticlesFlyView>();    
+                _flyStarPrefab = playerFlyStar.GetComponent<PiggyParticlesFlyView>();    
             }
             else
             {
