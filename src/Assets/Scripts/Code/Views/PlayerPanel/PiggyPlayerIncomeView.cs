@@ -142,7 +142,7 @@ namespace SolreTec.Piggy.Views.PlayerPanel
                 }
                 
                 _totalGotScore += win;
-                _totalGotScoreText.text = GetTotalGotScoreTest(_totalGotScore);
+                _totalGotScoreText.text = GetTotalGotScoreText(_totalGotScore);
                 _totalFlyEndParticles.Play();
                 
                 if (_isShowing)
@@ -191,7 +191,7 @@ namespace SolreTec.Piggy.Views.PlayerPanel
             {
                 startTextAlpha = _textCanvas.alpha;
                 _totalGotScoreText.alpha = 1f;
-                _totalGotScoreText.text = GetTotalGotScoreTest(_totalGotScore);
+                _totalGotScoreText.text = GetTotalGotScoreText(_totalGotScore);
                 
             }), TOTAL_GOT_SCORE_SHOW_TIME, 0.0f, 1.0f,
             progress =>
@@ -233,14 +233,14 @@ namespace SolreTec.Piggy.Views.PlayerPanel
                     _totalGotScore = 0;
                 }), WAIT_BEFORE_TOTAL_GOT_SCORE_HIDE_TIME, 0f, 1f, progress =>
                 {
-                    _totalGotScoreText.text = GetTotalGotScoreTest((long)Mathf.Lerp(wasScores, wasScoresThreshold, progress));
+                    _totalGotScoreText.text = GetTotalGotScoreText((long)Mathf.Lerp(wasScores, wasScoresThreshold, progress));
                 }), 
                 TOTAL_GOT_SCORE_HIDE_TIME, 0.0f, 1.0f,
                 progress =>
                 {
                     _textCanvas.alpha = Mathf.Lerp(startTextAlpha, 0f, progress);
                     Model.Set(CommonUtils.Field(Index, "IncomePanelAlpha"), _textCanvas.alpha);
-                    _totalGotScoreText.text = GetTotalGotScoreTest((long)Mathf.Lerp(wasScoresThreshold, 0, progress));
+                    _totalGotScoreText.text = GetTotalGotScoreText((long)Mathf.Lerp(wasScoresThreshold, 0, progress));
                 });
         }
 
@@ -253,7 +253,7 @@ namespace SolreTec.Piggy.Views.PlayerPanel
             Model.EventManager.Invoke(CommonUtils.Event(Index, "AnimateBalanceOffsetChangeWithDelay"), Data.EPiggyBalanceOffset.TakeBetWin, balance, Index, balanceAnimDelay, FLY_MONEY_TIME);
         }
         
-        private string GetTotalGotScoreTest(long scores)
+        private string GetTotalGotScoreText(long scores)
         {
             if (scores <= 0)
                 return string.Empty;
