@@ -31,16 +31,16 @@ namespace SolreTec.Piggy.Updaters
                 RequestState = true
             };
             
-            var requester = new MwRequest()
+            var request = new MwRequest()
             {
                 Module = PModule.PGamesPiggy,
                 PlayersCount = new PPlayersCount { PlayerCount = (uint)Model.GetInt("PlayersCount") },
                 SkipFormats = true
             };
             
-            InsertMetric(requester);
+            InsertMetric(request);
             
-            return Client.Request(gameRequest, requester);
+            return Client.Request(gameRequest, request);
         }
 
         protected override void ApplyResponse(MwResponse res)
