@@ -74,7 +74,7 @@ namespace SolreTec.Piggy.Views.Jackpot
             _jackpotData = data;
             if (_lockRefreshValue) return;
             SetName(data.JackpotName.ToUpper());
-            SetCount((long) data.Accumulate);
+            SetCount(data.Accumulate);
         }
 
         private void SetName(string name)

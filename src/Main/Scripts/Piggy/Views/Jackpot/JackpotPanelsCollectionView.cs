@@ -26,7 +26,7 @@ namespace SolreTec.Piggy.Views.Jackpot
         {
             base.BindOnStart();
             _lockTime = DateTime.Now.Subtract(TimeSpan.FromSeconds(10));
-            AutoBind("OnJackpotsChanged", (Action) UpdateList);
+            AutoBind("OnJackpotsChanged", UpdateList);
             UpdateList();
         }
 
