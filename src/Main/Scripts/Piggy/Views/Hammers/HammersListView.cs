@@ -18,10 +18,7 @@ namespace SolreTec.Piggy.Views.Hammers
         {
             for (int i = 0; i < _hammers.Length; i++)
             {
-                var ci = i;
-                var index = i + 1;
-
-                _hammers[ci].Index = index;
+                _hammers[i].Index = i + 1;
             }
         }
     }
