@@ -30,14 +30,11 @@ namespace SolreTec.Piggy.Utils
 		/// </summary>
 		public static T RandomElement<T>(this IEnumerable<T> enumerable)
 		{
-			var any = enumerable.Any();
-			
-			if (!any)
+			if (!enumerable.Any())
 				return default;
 
 			var index = Random.Range(0, enumerable.Count());
-			var value = enumerable.ElementAtOrDefault(index);
-			return value;
+			return enumerable.ElementAtOrDefault(index);
 		}
 
 		/// <summary>
