@@ -29,15 +29,15 @@ namespace SolreTec.Piggy.Tools
             }
             
             var totalTime = (flyCount - 1) * flyInterval;
-            var wasFly = 0;
+            var launchedCount = 0;
             CreateNewPath(false).Add(new DPathActionContext(p =>
             {
                 var dTime = p.DeltaF;
                 
-                while (wasFly < flyCount && wasFly * flyInterval <= dTime)
+                while (launchedCount < flyCount && launchedCount * flyInterval <= dTime)
                 {
                     FlyNextParticle();
-                    wasFly++;
+                    launchedCount++;
                 }
 
                 return dTime < totalTime ? Status.Continue : Status.Now;
