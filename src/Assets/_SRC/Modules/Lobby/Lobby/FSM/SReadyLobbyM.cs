@@ -17,7 +17,7 @@ namespace SolreTec.RocketGameMobile.Lobby
     {
         private DateTime _lastResetNewPin;
         private bool _requestingProcess;
-        private const long TimeMlsForNewSpin = 5 * 1000;
+        private const long TimeMlsForNewPin = 5 * 1000;
         
         public override string StateName => "Ready";
 
@@ -100,7 +100,7 @@ namespace SolreTec.RocketGameMobile.Lobby
             if (_requestingProcess || !GameClient.Connected)
                 return;
 
-            if (MobileOtp == null || MobileOtp.ExpiresAt - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() < TimeMlsForNewSpin)
+            if (MobileOtp == null || MobileOtp.ExpiresAt - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() < TimeMlsForNewPin)
             {
                 RequestNewPin();
                 return;
