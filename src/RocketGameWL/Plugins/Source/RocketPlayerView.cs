@@ -71,9 +71,8 @@ namespace SolreTec.RocketGameWL
         private void OnPilotBetChanged()
         {
             var win = Model.Get<MwBet>(Index.Field("PilotBet"))?.Win ?? 0;
-            var winText = GameUtils.FormatValue(win);
             
-            _text.text = Text.Get("app.rocket_web.buttons.win", winText);
+            _text.text = Text.Get("app.rocket_web.buttons.win", GameUtils.FormatValue(win));
         }
     }
     

@@ -41,8 +41,7 @@ namespace SolreTec.RocketGameMobile.Lobby
         
         private void OnGamePlayBtnEnableChanged()
         {
-            var enable = Model.GetBool("GamePlayBtnEnable");
-            _playBtn.interactable = enable;
+            _playBtn.interactable = Model.GetBool("GamePlayBtnEnable");
         }
     }
 }
