@@ -69,7 +69,7 @@ namespace SolreTec.RocketGameWL
         {
             Fsm.Invoke("OnStateTick", state);
         
-            if (_lastGameStatus == state.Status || state.Status == 0)
+            if (_lastGameStatus == state.Status || state.Status == PEventGameState.None)
             {
                 return;
             }
