@@ -110,15 +110,15 @@ namespace SolreTec.RocketGameWL
 
         private void OnAutoSettingsWindowChanged(bool force)
         {
-            var win = Model.GetBool(Index.Field("AutoSettingsWindow"), false);
-            if (win)
+            var opened = Model.GetBool(Index.Field("AutoSettingsWindow"), false);
+            if (opened)
             {
                 if (force || !_wasOpened)
                 {
                     _openCloseAnim.Stop();
                 }
             }
-            if (!win)
+            if (!opened)
             {
                 if (force || _wasOpened)
                 {
@@ -126,7 +126,7 @@ namespace SolreTec.RocketGameWL
                 }
             }
 
-            _wasOpened = win;
+            _wasOpened = opened;
         }
     }
 }
