@@ -67,17 +67,17 @@ namespace SolreTec.RocketGameMobile._SRC.MobileLobby.Internal
                 _lastReferrerId = referrerId;
             }
 
-            List<PBalance> balance = _model.GetList<PBalance>("AllBalances");
-            if (balance != null)
+            List<PBalance> balances = _model.GetList<PBalance>("AllBalances");
+            if (balances != null)
             {
-                SinglePlayerBalanceUpdate(balance);
+                SinglePlayerBalanceUpdate(balances);
             }
         }
 
-        public void HandleEvents(List<MwGameEvent> gameEvent)
+        public void HandleEvents(List<MwGameEvent> gameEvents)
         {
-            if (gameEvent == null) return;
-            MwGameEvent ev = gameEvent
+            if (gameEvents == null) return;
+            MwGameEvent ev = gameEvents
                 .FirstOrDefault(ev => ev.Type == Common.GameComponents.GameEvent.EGameEventType.ReferrerChanged);
 
             if (ev != null && ev.Amount != 0)
