@@ -71,9 +71,8 @@ namespace SolreTec.RocketGameWL
         private void OnPilotBetChanged()
         {
             var win = Model.Get<MwBet>(Index.Field("PilotBet"))?.Win ?? 0;
-            var winText = GameUtils.FormatValue(win);
             
-            _text.text = Text.Get("app.rocket_web.buttons.win", winText);
+            _text.text = Text.Get("app.rocket_web.buttons.win", GameUtils.FormatValue(win));
         }
     }
     
@@ -111,15 +110,15 @@ namespace SolreTec.RocketGameWL
 
         private void OnAutoSettingsWindowChanged(bool force)
         {
-            var win = Model.GetBool(Index.Field("AutoSettingsWindow"), false);
-            if (win)
+            var opened = Model.GetBool(Index.Field("AutoSettingsWindow"), false);
+            if (opened)
             {
                 if (force || !_wasOpened)
                 {
                     _openCloseAnim.Stop();
                 }
             }
-            if (!win)
+            if (!opened)
             {
                 if (force || _wasOpened)
                 {
@@ -127,7 +126,7 @@ namespace SolreTec.RocketGameWL
                 }
             }
 
-            _wasOpened = win;
+            _wasOpened = opened;
         }
     }
 }
