@@ -18,8 +18,8 @@ namespace SolreTec.Plinko {
             Vector3 startPos = value ? _startPosition : _finishPosition;
             Vector3 finishPos = value ? _finishPosition : _startPosition;
             Path.StopPath();
-            EasingPath.EasingLinear(Path, _animationDuration, 0f, 1f, (newPos) => {
-                transform.localPosition = Vector3.Lerp(startPos, finishPos, newPos);
+            EasingPath.EasingLinear(Path, _animationDuration, 0f, 1f, (progress) => {
+                transform.localPosition = Vector3.Lerp(startPos, finishPos, progress);
             });
         }
     }
