@@ -10,7 +10,7 @@ namespace SolreTec.Plinko {
         [SerializeField] private TextMeshProUGUI _freeGameAmount;
 
         private int _freeGamesMaxAmountValue;
-        private bool _isFreeGamesDone;
+        private bool _isFreeGamesMaxAmountSet;
 
         protected override void OnEnable() {
             base.OnEnable();
@@ -27,7 +27,7 @@ namespace SolreTec.Plinko {
             _animator.SetBool("FreeGame", freeGame);
             _freeGameAmountPanel.SetActive(freeGame);
             if (!freeGame) {
-                _isFreeGamesDone = false;
+                _isFreeGamesMaxAmountSet = false;
             }
         }
 
@@ -36,9 +36,9 @@ namespace SolreTec.Plinko {
                 return;
             }
 
-            if (!_isFreeGamesDone) {
+            if (!_isFreeGamesMaxAmountSet) {
                 _freeGamesMaxAmountValue = Model.GetInt("FreeGamesDisplay", 0);
-                _isFreeGamesDone = true;
+                _isFreeGamesMaxAmountSet = true;
 
             }
 
