@@ -144,13 +144,13 @@ namespace SolreTec.Plinko.Views.Balls
             }
             else
             {
-                PathfinderItem.Directions randomOutDirection =
+                PathfinderItem.Directions outDirection =
                     lastInPath.GridObject.Near[PathfinderItem.Directions.BottomRight].Type ==
                     PathfinderItem.Types.Out
                         ? PathfinderItem.Directions.BottomRight
                         : PathfinderItem.Directions.BottomLeft;
                 
-                SendOut(lastInPath.GridObject, randomOutDirection);
+                SendOut(lastInPath.GridObject, outDirection);
             }
         }
 
