@@ -341,14 +341,14 @@ namespace SolreTec.Plinko.Views.Balls
                 from.Hit();
                 _startPos = transform.position;
 
-                float midX = 3f;
+                float endX = 3f;
                 float endY = 50f;
                 _endPos = outDir switch
                 {
-                    Directions.BottomLeft => new Vector3(_startPos.x - midX, _startPos.y - endY, 0),
-                    Directions.Left => new Vector3(_startPos.x  - midX, _startPos.y - endY, 0),
-                    Directions.TopLeft => new Vector3(_startPos.x - midX, _startPos.y - endY, 0),
-                    _ => new Vector3(_startPos.x + midX, _startPos.y - endY, 0),
+                    Directions.BottomLeft => new Vector3(_startPos.x - endX, _startPos.y - endY, 0),
+                    Directions.Left => new Vector3(_startPos.x  - endX, _startPos.y - endY, 0),
+                    Directions.TopLeft => new Vector3(_startPos.x - endX, _startPos.y - endY, 0),
+                    _ => new Vector3(_startPos.x + endX, _startPos.y - endY, 0),
                 };
 
                 _midPoint = new Vector3(Mathf.Lerp(_startPos.x, _endPos.x, srcPart.MidpointX_Normalized),
