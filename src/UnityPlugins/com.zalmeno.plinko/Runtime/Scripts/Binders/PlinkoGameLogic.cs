@@ -110,7 +110,6 @@ namespace SolreTec.Plinko {
 
         public void NewWin(DropData data) {
             PlinkoGate gate;
-            GridNail start;
 
             if (data.State == DropData.BallTypes.Bonus) {
                 gate = _bonusGates[Random.Range(0, _bonusGates.Length)];
@@ -125,8 +124,7 @@ namespace SolreTec.Plinko {
                 gate.Redraw();
             }
 
-            start = _aimBall.DropBall();
-            SendNewBall(start, gate.RelatedNail, data);
+            SendNewBall(_aimBall.DropBall(), gate.RelatedNail, data);
         }
 
         public void NewLose() {
