@@ -37,13 +37,13 @@ namespace Example.Scenes
             var player = new GameObject("Player");
             player.AddComponent<RocketPlayerMobile>();
             var mainButton = Child(player, "MainButtonState").AddComponent<WlRocketPlayerMainButton>();
-            var data = typeof(WlRocketPlayerMainButton).GetNestedType("WlPlayerMainButtonData", BindingFlags.NonPublic);
-            var states = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(data));
+            var dataType = typeof(WlRocketPlayerMainButton).GetNestedType("WlPlayerMainButtonData", BindingFlags.NonPublic);
+            var states = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(dataType));
             Host.Set(mainButton, "_buttons", states);
             Host.Set(mainButton, "_animOpen", mainButton.gameObject.AddComponent<AxAnim>());
             foreach (var type in new[] { EPilotPlayerStateType.Ready, EPilotPlayerStateType.Bet, EPilotPlayerStateType.Play, EPilotPlayerStateType.WaitPlay })
             {
-                var state = Activator.CreateInstance(data);
+                var state = Activator.CreateInstance(dataType);
                 var container = Child(mainButton.gameObject, type.ToString());
                 Host.Set(state, "_container", container);
                 Host.Set(state, "_btn", ModelButton(container, "MainButton"));
