@@ -18,10 +18,10 @@ namespace SolreTec.RocketGameMobile
                 new MobileBalanceHandler(model, UpdatePlayerBalance);
         }
         
-        protected override void HandleEvents(List<MwGameEvent> gameEvent)
+        protected override void HandleEvents(List<MwGameEvent> gameEvents)
         {
-            base.HandleEvents(gameEvent);
-            _mobileBalanceHandler.HandleEvents(gameEvent);
+            base.HandleEvents(gameEvents);
+            _mobileBalanceHandler.HandleEvents(gameEvents);
         }
         
         protected override void HandleBalance(RepeatedField<PBalance> balances, bool isExpired)

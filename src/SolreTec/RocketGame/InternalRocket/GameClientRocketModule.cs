@@ -24,9 +24,9 @@ namespace SolreTec.RocketGame.InternalRocket
             HandleBalance(response.Balances, response.Status == MwResponseGameStatus.Expired);
         }
 
-        protected virtual void HandleEvents(List<MwGameEvent> gameEvent)
+        protected virtual void HandleEvents(List<MwGameEvent> gameEvents)
         {
-            gameEvent.ForEach(ev => Model.EventManager.Invoke("OnGameEvent", ev));
+            gameEvents.ForEach(ev => Model.EventManager.Invoke("OnGameEvent", ev));
         }
 
         protected virtual void HandleBalance(RepeatedField<PBalance> balances, bool isExpired)

@@ -8,7 +8,7 @@ namespace org.ElvoMex.Internal
         public string WebSocketDebugUrl { get; set; }
         public int PingTimeLoopMs { get; set; }
         public int SendTimeoutMs { get; set; }
-        public int InsertLenghtToPacket { get; set; } = 4;
+        public int InsertLengthToPacket { get; set; } = 4;
         public bool DebugMode { get; set; }
     }
 }

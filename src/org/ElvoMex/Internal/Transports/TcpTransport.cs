@@ -17,7 +17,7 @@ namespace org.ElvoMex.Internal.Transports
 
         public void Connect(TcpConfig config, Action<byte[]> onReceive)
         {
-            _lengthSize = config.InsertLenghtToPacket;
+            _lengthSize = config.InsertLengthToPacket;
             _connected = _client.ConnectAsync(config.Host, config.Port, _cancel.Token).AsTask();
             _ = Receive(onReceive);
         }

@@ -120,7 +120,7 @@ namespace SolreTec.WebInternal
                 PingTimeLoopMs = 2000,
                 DebugMode = IsDebugMode,
                 
-                InsertLenghtToPacket = 0,
+                InsertLengthToPacket = 0,
                 SendTimeoutMs = 0
             };
         }
